@@ -1,0 +1,6 @@
+namespace TELLERIO.Common.Definitions.PP60
+{
+    public class TempDummies
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace TELLERIO.Common.Definitions.PP60
+{
+  
+    #region LPRPublic DTO Classes
+
+    public class DiscountBarcodeStamp
+    {
+    }
+    
+    #endregion
+}
