@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 using TELLERIO.Common.Tools;
-using TELLERIO.Common.Config;
-using TELLERIO.Common.Definitions.Enums;
+using static TELLERIO.Common.Definitions.Enums;
 
 namespace Ralneno.Connect
 {

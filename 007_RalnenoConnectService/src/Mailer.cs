@@ -4,9 +4,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Mail;
 
-using TELLERIO.Common.Definitions.Enums;
+using static TELLERIO.Common.Definitions.Enums;
 using TELLERIO.Common.Tools;
-using TELLERIO.Common.Events;
 
 namespace Ralneno.Connect
 {

@@ -10,6 +10,10 @@ namespace ntcpsdk.NET
 
         }
 
+        public enum Errors
+        {
+            SC_ERR_NOERROR = 0
+        }
 
         public class BufferInterface
         {

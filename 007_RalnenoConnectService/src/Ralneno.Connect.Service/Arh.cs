@@ -1,8 +1,7 @@
 namespace Ralneno.Connect
 {
     using TELLERIO.Common.CommonInterfaces;
-    using TELLERIO.Common.Definitions.Enums;
-    using TELLERIO.Common.Encryption;
+    using static TELLERIO.Common.Definitions.Enums;
     using TELLERIO.Common.Tools;
     using Ralneno.Connect;
     using System;

@@ -1,6 +1,6 @@
 namespace Ralneno.Connect
 {
-    using TELLERIO.Common.Definitions.Enums;
+    using static TELLERIO.Common.Definitions.Enums;
     using TELLERIO.Common.Tools;
     using System;
     using System.Linq;

@@ -1,5 +1,5 @@
 using TELLERIO.AzureApi;
-using TELLERIO.Common.Definitions.Enums;
+using static TELLERIO.Common.Definitions.Enums;
 using TELLERIO.Common.Imaging;
 using TELLERIO.Common.Tools;
 using Ralneno.Connect.Properties;

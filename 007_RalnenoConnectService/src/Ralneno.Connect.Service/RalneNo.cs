@@ -15,7 +15,7 @@ using TELLERIO.Common.CommonInterfaces;
 using TELLERIO.Common.Tools;
 
 using TELLERIO.Common;
-using TELLERIO.Common.Definitions.Enums;
+using static TELLERIO.Common.Definitions.Enums;
 using TELLERIO.AzureApi;
 using Ralneno.Connect.Ralvinex;
 

@@ -1,5 +1,4 @@
 using TELLERIO.Common;
-using TELLERIO.Common.Parser;
 using System;
 using System.IO;
 using System.Text;

@@ -8,7 +8,7 @@ namespace TELLERIO.Common.Imaging
     using System.Text;
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
-    using TELLERIO.Common.Definitions.Enums;
+    using static TELLERIO.Common.Definitions.Enums;
     using TELLERIO.Common.Tools;
 
     public static class DBImages

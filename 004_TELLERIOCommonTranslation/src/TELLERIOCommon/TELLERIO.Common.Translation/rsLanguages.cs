@@ -6,7 +6,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using TELLERIO.Common.Definitions;
-using TELLERIO.Common.Definitions.Enums;
+using static TELLERIO.Common.Definitions.Enums;
 using System.Data.Entity;
 using TELLERIO.Common.Translation.DbEntities;
 using TELLERIO.Common.Imaging;

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-using TELLERIO.Common.Definitions.Enums;
+using static TELLERIO.Common.Definitions.Enums;
 
 namespace Ralneno.Connect
 {

@@ -291,7 +291,7 @@ namespace Drive.Encryption
             {
                 byte[] signedData = Convert.FromBase64String(signedBase64Output);
                 byte[] inputData = getSHA1Hash(plainInput, ENCODING);
-                match = rsa.VerifyHash(inputData, SHA1_OID, signedData);
+                match = rsaPublic.VerifyHash(inputData, SHA1_OID, signedData);
             }
             catch (Exception ee)
             {

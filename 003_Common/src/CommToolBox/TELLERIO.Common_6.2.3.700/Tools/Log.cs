@@ -2,7 +2,7 @@ namespace TELLERIO.Common.Tools
 {
     using System;
     using System.Windows.Forms;
-    using TELLERIO.Common.Definitions.Enums;
+    using static TELLERIO.Common.Definitions.Enums;
 
 
     public class Log

@@ -591,7 +591,13 @@ namespace TELLERIO.Common.Definitions
             L03_Trace,
 
             /// Debug
-            L04_Debug
+            L04_Debug,
+
+            // names the code writes, as aliases of the five levels
+            Error = L01_Errors, ERROR = L01_Errors, Exception = L01_Errors,
+            Info = L02_Activities, INFO = L02_Activities, Information = L02_Activities, WARNING = L02_Activities, Protocol = L02_Activities,
+            Trace = L03_Trace, Verbose = L03_Trace,
+            Debug = L04_Debug, DEBUG = L04_Debug
         };
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace TELLERIO.Common.Tools
 {
     using System;
-    using TELLERIO.Common.Definitions.Enums;
+    using static TELLERIO.Common.Definitions.Enums;
 
     public class LogLineCsv
     {
@@ -24,7 +24,8 @@ namespace TELLERIO.Common.Tools
             PING = 5,
             PING_ACK = 6,
             SOCK_ERROR = 7,
-            LOG_LEVEL = 8
+            LOG_LEVEL = 8,
+            _11_Session = 11
         }
 
         /// <summary>

@@ -6,7 +6,8 @@ namespace TELLERIO.Common.CommonInterfaces
     {
         still,
         forward,
-        backwards
+        backwards,
+        Undefined = still, Dir_Approach = forward, Dir_GoAway = backwards
     }
     
     /// <summary>
@@ -37,6 +38,34 @@ namespace TELLERIO.Common.CommonInterfaces
     /// every license plate recognition SDK to be implemented has to inherit from this interface
     /// </summary>
     public delegate void delAnprReady(ANPR_RESULT_STRUCT anpr);
+
+    /// <summary>
+    /// one picture of a camera and, once recognized, its plate
+    /// </summary>
+    public class ANPR_RESULT_STRUCT
+    {
+        public int number;
+        public string name;
+        public byte[] jpeg;
+        public string text;
+        public enDirection Direction;
+        public int MotionSensitivity;
+        public bool IsRalneno = true;
+
+        public ANPR_RESULT_STRUCT(int number, string name, byte[] jpeg)
+        {
+            this.number = number;
+            this.name = name;
+            this.jpeg = jpeg;
+        }
+    }
+
+    /// <summary>
+    /// camera settings handed to the plugin
+    /// </summary>
+    public class ANPR_CAMERA_CFG
+    {
+    }
 
     public interface IARHplugin
     {
