@@ -10,7 +10,7 @@ namespace Ralneno.Connect
     {
       public Connector oConn;
 
-      private static String UrlServer = "http://localhost:8735/ServiceLpr";
+      private static String UrlServer = "net.tcp://localhost:8735/ServiceLpr";
 
       #region Status-Event
       public delegate void delCommStateChanged(ChannelState state);
