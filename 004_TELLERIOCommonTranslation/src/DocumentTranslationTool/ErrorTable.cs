@@ -79,6 +79,11 @@ namespace TELLERIO.Common.Translation
             { enErrorCode.E_UNKNOWN , new Error(enErrorCode.E_UNKNOWN , enErrorCat.ECUnknown, enErrorAction.None           , "Unknown errors"                              ,   "N/A"                 )},
         };
 
+        public static void Init()
+        {
+            SetTranslationDirty();
+        }
+
         public static void SetTranslationDirty()
         {
             foreach (Error err in tableErrors.Values)

@@ -213,7 +213,7 @@ namespace Ralneno.Connect
             catch (Exception exc)
             {
                 TELLERIO.Common.Tools.Log.Write("CheckDBVersion", enLogLevel.Exception, exc.Message);
-                return ErrorTable.enErrorCode.InFehler1048_DBtableVersionTableError;
+                return ErrorTable.enErrorCode.E1048_DbRuntimeError;
             }
             if (nDatabaseVersionAct <= 0)
             {
@@ -285,7 +285,7 @@ namespace Ralneno.Connect
             {
                 UpgradeSchema(15, 1, "ALTER TABLE [Cameras] ADD [C_NumPlatesEqual] INT NOT NULL default(2)");
             }
-            return ErrorTable.enErrorCode.InFehler0000_OK;
+            return ErrorTable.enErrorCode.E0000_OK;
         }
 
         public static string GetGlobalKey(string GS_KEY)

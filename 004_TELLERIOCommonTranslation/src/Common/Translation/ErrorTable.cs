@@ -37,7 +37,10 @@ namespace TELLERIO.Common.Translation
             AccessDenied = 6,
             AutoCallToCenterOrPhone = 7,
             ALARM = 8,
-            CallOperator = 9
+            CallOperator = 9,
+            Retry = 10,
+            MBRetryAbort = 11,
+            EXIT = 12
         }
         /// <summary>
         /// Error Value is the ID and indicates Category for certain range of ID's
@@ -56,7 +59,12 @@ namespace TELLERIO.Common.Translation
             EC08_Warning = 8,
             EC09_Alarm = 9,
             EC10_Status = 10,
-            EC11_ErrorSolved = 11
+            EC11_ErrorSolved = 11,
+            E011_specificError = 12,
+            EC20_DataMissing = 20,
+            EC80_General = 80,
+            EC90_Information = 90,
+            ECUnknown = 99
         }
     }
 }

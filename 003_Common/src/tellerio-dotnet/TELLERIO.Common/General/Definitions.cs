@@ -114,6 +114,7 @@ namespace TELLERIO.Common.Definitions
             _INVALID = -1,
 
             _NULL = 0,
+            HWD_NONE = _NULL,
 
             /* Digital IO Devices
              */
@@ -439,6 +440,7 @@ namespace TELLERIO.Common.Definitions
         public enum HWTypes
         {
             _Unknown = 0,
+            VDEV_BEST = _Unknown,
 
             /// DriverGeneric
             DriverGeneric = 1,
