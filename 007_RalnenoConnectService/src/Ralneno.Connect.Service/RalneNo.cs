@@ -1057,13 +1057,13 @@ namespace Ralneno.Connect
 			switch (dir)
 			{
 				case "GOAWAY":
-					result.Direction = enDirection.Dir_GoAway;
+					result.Direction = TELLERIO.Common.CommonInterfaces.enDirection.Dir_GoAway;
 					break;
 				case "APPROACH":
-					result.Direction = enDirection.Dir_Approach;
+					result.Direction = TELLERIO.Common.CommonInterfaces.enDirection.Dir_Approach;
 					break;
 				default:
-					result.Direction = enDirection.Undefined;
+					result.Direction = TELLERIO.Common.CommonInterfaces.enDirection.Undefined;
 					break;
 			}
 
