@@ -64,6 +64,7 @@ namespace System.Data.SqlServerCe
         protected override DbTransaction DbTransaction { get => inner.Transaction; set => inner.Transaction = (SQLiteTransaction)value; }
 
         public override void Cancel() => inner.Cancel();
+        protected override void Dispose(bool disposing) { if (disposing) inner.Dispose(); base.Dispose(disposing); }
         public override void Prepare() { }
         protected override DbParameter CreateDbParameter() => inner.CreateParameter();
         public override int ExecuteNonQuery() => Prepared().ExecuteNonQuery();
@@ -96,11 +97,18 @@ namespace System.Data.SqlServerCe
             sql = sql.Replace("[dbo].", "").Replace("scope_identity()", "last_insert_rowid()").Replace("@@ROWCOUNT", "changes()");
             sql = Regex.Replace(sql, @"\bN'", "'");
             sql = Regex.Replace(sql, @"^INSERT \[", "INSERT INTO [", RegexOptions.Multiline);
-            sql = Regex.Replace(sql, @"\bint\s+(PRIMARY KEY\s+)?IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER PRIMARY KEY", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bint(eger)?\s+(PRIMARY KEY\s+)?IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER PRIMARY KEY", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\)\s*\n(SELECT|DECLARE|UPDATE)", ");\n$1");
-            var top = Regex.Match(sql, @"SELECT TOP \((\d+)\)");
-            if (top.Success)
-                sql = sql.Remove(top.Index + 7, top.Length - 7) + " LIMIT " + top.Groups[1].Value;
+            // TOP (n) -> LIMIT n at the end of that SELECT: before the parenthesis closing its subquery, or at the end
+            for (var top = Regex.Match(sql, @"\bTOP \((\d+)\) "); top.Success; top = Regex.Match(sql, @"\bTOP \((\d+)\) "))
+            {
+                sql = sql.Remove(top.Index, top.Length);
+                int end = top.Index, depth = 0;
+                for (; end < sql.Length && depth >= 0; end++)
+                    depth += sql[end] == '(' ? 1 : sql[end] == ')' ? -1 : 0;
+                if (depth < 0) end--;
+                sql = sql.Insert(end, " LIMIT " + top.Groups[1].Value + " ");
+            }
             return sql;
         }
     }
@@ -130,7 +138,7 @@ namespace System.Data.SqlServerCe
             DbCommand sql = SqlProviderServices.Instance.CreateCommandDefinition(providerManifest, commandTree).CreateCommand();
             var ce = new SqlCeCommand { CommandText = sql.CommandText };
             foreach (DbParameter p in sql.Parameters)
-                ce.Parameters.AddWithValue(p.ParameterName, p.Value).DbType = p.DbType;
+                ce.Parameters.AddWithValue(p.ParameterName, p.Value);
             return CreateCommandDefinition(ce);
         }
     }

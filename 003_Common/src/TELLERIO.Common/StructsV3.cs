@@ -699,7 +699,7 @@ namespace TELLERIO.Common.Definitions
 				if(monat>12 || monat<1)		{anweis=4;}
 				if(tag>31 || tag<1)			{anweis=3;}
 				if(stunde>23 || stunde<0)	{anweis=2;}
-				if(minute>59 || minute>59)	{anweis=1;}
+				if(minute>59 || sekunde>59)	{anweis=1;}
 				return anweis==0;
 			}		
 		}
@@ -745,10 +745,10 @@ namespace TELLERIO.Common.Definitions
 			if(mtage<0 || mtage >73050) return;
 			if(mtage - (long)mtage == 0) mtage += 0.0000001;
 
-			for(jahr=0; mtage > jhalt; mtage-= jhalt) 
+			for(jahr=0; mtage > jhalt; jhalt = (jahr % 4 == 0) ? 366 : 365) 
 			{
+				mtage -= jhalt;
 				jahr++;
-				jhalt = (jahr % 4 == 0) ? 366 : 365;
 			}
     
 			if(jahr%4 == 0) sch = 1;

@@ -62,7 +62,7 @@ namespace Ralneno.Connect
         if( co != null && co.State == CommunicationState.Opened )
         {
           channel.UnRegister( progid );
-          co.Close();
+          co.Close( TimeSpan.FromSeconds( 2 ) );
         }
       }
       catch( Exception e )

@@ -334,7 +334,7 @@ namespace TELLERIO.Common.Definitions
             oDB.wCode = this.wCode;
             oDB.wLen = this.wLen;
             int i = 0;
-            int j = Math.Min(cBuffer.Length, cBuffer.Length);
+            int j = Math.Min(cBuffer.Length, oDB.cBuffer.Length);
             for (; i < j; i++)
             {
                 oDB.cBuffer[i] = cBuffer[i];

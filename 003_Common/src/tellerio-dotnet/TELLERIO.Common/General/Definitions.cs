@@ -1150,7 +1150,7 @@ namespace TELLERIO.Common.Definitions
 
             m_FlagsAction.Value = binaryreader.ReadInt16();
 
-            m_Line1 = asciiEncoding.GetString(arrBuffer, 60, 20);
+            m_Line1 = asciiEncoding.GetString(arrBuffer, 62, 20);
             m_Line2 = asciiEncoding.GetString(arrBuffer, 82, 20);
 
             // Cleanup
