@@ -26,5 +26,13 @@ namespace Ralneno.Tests
             Assert.False(CryptoHelper.veriSig(rsa, "Kennzeichen;M-AB 124", sig));
             Assert.False(CryptoHelper.veriSig(new RSACryptoServiceProvider(1024), "Kennzeichen;M-AB 123", sig));
         }
+
+        [Fact]
+        public void MachineIdWithoutWmiIsTheFixedIdSignedWithTheKey()
+        {
+            string id = CryptoHelper.MachineId;
+            Assert.True(CryptoHelper.veriSig(CryptoHelper.rsa, "0000-1111-2222-4444-5555-6666", id));
+            Assert.Null(CryptoHelper.productkey);
+        }
     }
 }
