@@ -363,6 +363,7 @@ namespace TELLERIO.Common.Translation
             ErrorCodeIso2 = ErrorCode = ReadISO2BCD(strRawNumber, bInvert, ref strISO2);
 
             _UseIso2Only = true;
+            if (ErrorCode != ErrorTable.enErrorCode.E0000_OK) return;
             switch (m_CreditCardTypeType)
             {
                 case CreditCard.enCreditCardType.Debit:
