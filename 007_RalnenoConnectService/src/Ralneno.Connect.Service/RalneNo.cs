@@ -959,7 +959,7 @@ namespace Ralneno.Connect
 		{
 			if (bRuns) return;
 			bRuns = true;
-			vrc_receiver = VRCReceiverNET.AddMe("192.168.178.42", "192.168.178.40", "Kameras 1", OnDecodedEvent, OnReceiverStopped);
+			vrc_receiver = VRCReceiverNET.AddMe(m_Cfg.C_IpAddress, System.Configuration.ConfigurationManager.AppSettings["VegaLocalIp"], "Kameras 1", OnDecodedEvent, OnReceiverStopped);
 			vrc_library = new VRCLibraryNET();
 			ThreadPool.QueueUserWorkItem(threadGrabber);
 		}
@@ -973,7 +973,7 @@ namespace Ralneno.Connect
 		{
 			while (true)
 			{
-				vrc_library.OpenConnection("192.168.178.42", 31000, true, "192.168.178.40");
+				vrc_library.OpenConnection(m_Cfg.C_IpAddress, 31000, true, System.Configuration.ConfigurationManager.AppSettings["VegaLocalIp"]);
 				Thread.Sleep(1000);
 				bool connectionLost = false;
 				while (!bShutDown)
