@@ -39,6 +39,16 @@ namespace Ralneno.Tests
             try { using (new TcpClient("localhost", 8735)) return true; } catch (SocketException) { return false; }
         }
 
+        /// <summary>The database holds just the camera inserted and the recognition type given (none: the default).</summary>
+        protected static void UseOnly(string insertCamera, string arhType)
+        {
+            CheckDatabase.ExecuteNonQuery(CheckDatabase.gCmd, "DELETE FROM Cameras");
+            CheckDatabase.ExecuteNonQuery(CheckDatabase.gCmd, "DELETE FROM GlobalSettings WHERE GS_Key = 'ArhType'");
+            CheckDatabase.ExecuteNonQuery(CheckDatabase.gCmd, insertCamera);
+            if (arhType != null)
+                CheckDatabase.ExecuteNonQuery(CheckDatabase.gCmd, "INSERT INTO GlobalSettings (GS_Key, GS_Value) VALUES ('ArhType', '" + arhType + "')");
+        }
+
         public static Process Start(string args, List<string> output)
         {
             var psi = new ProcessStartInfo("mono", args) { WorkingDirectory = Dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
@@ -65,8 +75,7 @@ namespace Ralneno.Tests
 
         public LiveFixture() : base("", () =>
         {
-            CheckDatabase.ExecuteNonQuery(CheckDatabase.gCmd,
-                "INSERT INTO Cameras (C_Number, C_Name, C_IpAddress, C_OutOpenBarrier, C_InPresenceState, C_TriggerType) VALUES (1, 'Kamera L', '127.0.0.1:18081', 1, 1, 2)");
+            UseOnly("INSERT INTO Cameras (C_Number, C_Name, C_IpAddress, C_OutOpenBarrier, C_InPresenceState, C_TriggerType) VALUES (1, 'Kamera L', '127.0.0.1:18081', 1, 1, 2)", null);
             StartCamera();
         })
         {
@@ -84,6 +93,31 @@ namespace Ralneno.Tests
             if (Camera != null && !Camera.HasExited) Camera.Kill();
         }
     }
+
+    /// <summary>The service with ArhType VEGA and one VEGA camera: the stand-in at 127.0.0.1:31000, sending its events to the service's receiver.</summary>
+    public class VegaFixture : ServiceFixture
+    {
+        public static readonly List<string> CameraOutput = new List<string>();
+        public static Process Camera;
+
+        public VegaFixture() : base("", () =>
+        {
+            UseOnly("INSERT INTO Cameras (C_Number, C_Name, C_IpAddress, C_OutOpenPulse) VALUES (2, 'Kamera V', '127.0.0.1', 300)", "VEGA");
+            Camera = Start("VegaCamera.exe 127.0.0.1:31000 127.0.0.1:32000", CameraOutput);
+        })
+        {
+            Assert.True(Wait.For(() => (Api.GetCameraNames() ?? new List<string>()).Count == 1, 30000));
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            if (!Camera.HasExited) Camera.Kill();
+        }
+    }
+
+    [CollectionDefinition("vega")]
+    public class VegaCollection : ICollectionFixture<VegaFixture> { }
 
     [CollectionDefinition("service")]
     public class ServiceCollection : ICollectionFixture<ServiceFixture> { }
