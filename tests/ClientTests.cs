@@ -148,7 +148,24 @@ namespace Ralneno.Tests
             finally
             {
                 Api.ShutDown();
+            }
+            var states = new List<string>();
+            List<string> clients = null;
+            Api.delCommStateChanged onState = cs => { lock (states) states.Add(cs.ToString()); };
+            Api.delClientChanged onClients = cl => clients = cl;
+            Api.OnCommStateChanged += onState;
+            Api.OnClientChanged += onClients;
+            try
+            {
                 Api.Init("net.tcp://localhost:8735/ServiceLpr", "Tests");
+                Assert.True(Wait.For(() => clients != null));
+                Assert.Contains("Tests", clients);
+                lock (states) Assert.Contains("LprService = Opened", states);
+            }
+            finally
+            {
+                Api.OnCommStateChanged -= onState;
+                Api.OnClientChanged -= onClients;
             }
         }
     }
