@@ -33,7 +33,8 @@ namespace System.Data.SqlServerCe
         public SqlCeConnection() { Inner.StateChange += (s, e) => OnStateChange(e); }
         public SqlCeConnection(string connectString) : this() { ConnectionString = connectString; }
 
-        public override string ConnectionString { get => Inner.ConnectionString; set => Inner.ConnectionString = value; }
+        // no enlisting in an ambient transaction: each enlisted connection would hold SQLite's write lock against the others
+        public override string ConnectionString { get => Inner.ConnectionString; set => Inner.ConnectionString = new SQLiteConnectionStringBuilder(value) { Enlist = false }.ToString(); }
         public override string Database => "";
         public override string DataSource => Inner.DataSource;
         public override string ServerVersion => "4.0";
