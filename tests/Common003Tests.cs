@@ -212,6 +212,26 @@ namespace Ralneno.Tests
         }
 
         [Fact]
+        public void VisgatePacketsCarryPhotoCommandsAndRecognitionResults()
+        {
+            byte[] msg = System.Text.Encoding.ASCII.GetBytes(new VispaDef.CommandGetPho(500, "Kamera 1", true, false).CSV.strReq + "\0");
+            var packet = new VispaDef.VisgatePacket(msg, msg.Length, 3);
+            var cmd = packet.m_CommandGetPho;
+            Assert.Equal("GET PHO", cmd.Command);
+            Assert.Equal(500, cmd.Timeout);
+            Assert.Equal("Kamera 1", cmd.NameCamera);
+            Assert.True(cmd.Lpr);
+            Assert.False(cmd.ColorRec);
+            Assert.Equal("SET PHO;0;120;1;7;42;", VispaDef.FormatResponseSetPho(true, 120, false, 7, 42));
+
+            var result = new VispaDef.RecognitionResult { m_nResults = 2 };
+            result.SetFromString("0;1;10;???;1;2;11;B-CD42;", ";");
+            Assert.Equal("B-CD42", result.m_VRN);
+            Assert.Equal(11, result.m_VRNREfID);
+            Assert.Equal("0;1;10;???;1;2;11;B-CD42;", result.ToString());
+        }
+
+        [Fact]
         public void Mp3IsDecodedIntoAWaveStreamForTheSoundPlayer()
         {
             // one MPEG-1 layer III frame of silence, 44.1 kHz stereo 128 kbit/s

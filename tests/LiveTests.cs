@@ -107,6 +107,18 @@ namespace Ralneno.Tests
             Assert.Equal("OK", Api.Instance.HwCommand("Kamera L", "extopt?setfilter=0"));
             Assert.True(CameraSaid("command /hwlayer/extopt?setfilter=0&ajaxcall=1"));
 
+            string confirmed = null, cancelled = null;
+            Api.delLpConfirmed onConfirmed = (cam, vrn, tid, cancel) => confirmed = vrn + " " + tid;
+            Api.delCancel onCancel = (cam, tid) => cancelled = tid;
+            Api.OnLpConfirmed += onConfirmed;
+            Api.OnCancel += onCancel;
+            Api.ConfirmLp("Kamera L", "K-ON 2", "T-7", false);
+            Api.Cancel("Kamera L", "T-8");
+            Assert.True(Wait.For(() => confirmed == "K-ON 2 T-7" && cancelled == "T-8"));
+            Api.OnLpConfirmed -= onConfirmed;
+            Api.OnCancel -= onCancel;
+            Assert.Equal("K-ON 2", Api.GetLp("Kamera L"));
+
             Api.Instance.SendCorrectedVrn("Kamera L", "K-OR 1");
             Assert.True(Seen("lp K-OR 1 <null>"), Events);
             Assert.Equal("K-OR 1", Api.GetLp("Kamera L"));
