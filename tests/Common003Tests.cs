@@ -82,7 +82,7 @@ namespace Ralneno.Tests
             Assert.True(back.GetPixel(100, 50).R > 200);
             Assert.Equal(DBImages.m_EmptyImage.Size, DBImages.CreateFromJpegField(null).Size);
 
-            string file = Path.GetTempFileName();
+            string file = Path.Combine(Directories.AppData, "Bild.jpg");
             DBImages.WriteToJPEG(jpeg, file);
             Assert.Equal(jpeg, DBImages.ReadFromJPEGFile(file));
         }
