@@ -42,7 +42,7 @@ namespace Ralneno.Connect
         var co = (ICommunicationObject)channel;
         co.Opened  += (s, e) => FireState( CommunicationState.Opened );
         co.Closed  += (s, e) => FireState( CommunicationState.Closed );
-        co.Faulted += (s, e) => FireState( CommunicationState.Faulted );
+        co.Faulted += (s, e) => Fault( "Connection to " + uri + " faulted" );
         co.Open();
 
         channel.Register( progid );
