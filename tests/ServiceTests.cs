@@ -25,6 +25,15 @@ namespace Ralneno.Tests
             Assert.Equal(0, CheckDatabase.ExecuteScalar(CheckDatabase.gCmd, "SELECT COUNT(C_Location) FROM Cameras WHERE C_Id < 0"));
         }
 
+        [Fact]
+        public void RecognitionPlugInIsLoadedFromTheProgramsFolder()
+        {
+            Arh.LoadInterface(enARHplugin.PD);
+            Assert.True(Arh.ptrPlugin.IsOk);
+            Assert.Equal("B-CD 42", Arh.ptrPlugin.Recognize("Kamera 1", Ralneno.Stubs.LprCamera.Picture("B-CD 42")));
+            new LprService().ArhSettingsEdit();
+        }
+
         static readonly TELLERIO.Common.Translation.ErrorTable.enErrorCode ErrorTable_OK = TELLERIO.Common.Translation.ErrorTable.enErrorCode.E0000_OK;
     }
 }
