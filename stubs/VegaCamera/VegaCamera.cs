@@ -143,7 +143,11 @@ namespace Ralneno.Stubs
                         BufferInterface.Interpreter_SetBuffer(ref frame, ref used, sem, 12531);
                         break;
                 }
-                if (streamCode == 25137 && n == 3) return;   // an archive request ends with its last frame
+                if (streamCode == 25137 && n == 3)   // an archive request ends with its last frame
+                {
+                    Thread.Sleep(200);
+                    return;
+                }
                 w.Write(used);
                 w.Write(frame, 0, used);
                 w.Flush();

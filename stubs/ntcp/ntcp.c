@@ -39,14 +39,14 @@ typedef struct { uint8_t day, month; int16_t year, hour, min, sec, ms; } sc_date
 typedef struct frame { struct frame *next; int size; uint8_t data[]; } frame;
 
 typedef struct {
-    int fd, active, stopped, fifo_size, count;
+    int fd, id, active, stopped, fifo_size, count;
     pthread_t thread;
     pthread_mutex_t lock;
     frame *head, *tail;
 } stream;
 
 typedef struct {
-    int fd, channel;
+    int fd, channel, streams_started;
     char local[64], remote[64];
     uint16_t port;
     int timeout_ms;
@@ -262,7 +262,7 @@ int vrcClient_Close(void **socket)
     if (socket == NULL || *socket == NULL) return NTCP_ERR_NULL_POINTER;
     c = *socket;
     for (i = 0; i < MAX_STREAMS; i++)
-        if (c->streams[i].active) NTCP_client_stream_stop(c, i);
+        if (c->streams[i].active) NTCP_client_stream_stop(c, c->streams[i].id);
     close(c->fd);
     pthread_mutex_destroy(&c->lock);
     free(c);
@@ -391,7 +391,7 @@ int NTCP_client_stream_start(void *client_, int startCommandCode, const void *st
     pthread_mutex_init(&s->lock, NULL);
     if (pthread_create(&s->thread, NULL, stream_thread, s) != 0) { close(s->fd); return NTCP_ERR_THREAD_CREATE; }
     s->active = 1;
-    *streamID = i;
+    s->id = *streamID = c->streams_started++ * MAX_STREAMS + i;   /* a stopped stream's id is not given again */
     return NTCP_OK;
 }
 
@@ -400,8 +400,8 @@ int NTCP_client_stream_stop(void *client_, int streamID)
     client *c = client_;
     stream *s;
     if (c == NULL) return NTCP_ERR_NULL_POINTER;
-    if (streamID < 0 || streamID >= MAX_STREAMS || !c->streams[streamID].active) return NTCP_ERR_STREAMING_STOPPED;
-    s = &c->streams[streamID];
+    s = &c->streams[streamID % MAX_STREAMS];
+    if (streamID < 0 || !s->active || s->id != streamID) return NTCP_ERR_STREAMING_STOPPED;
     shutdown(s->fd, SHUT_RDWR);
     pthread_join(s->thread, NULL);
     close(s->fd);
@@ -417,8 +417,8 @@ static int stream_take(void *client_, int streamID, uint8_t **payload, int *size
     stream *s;
     frame *f;
     if (c == NULL || payload == NULL || size == NULL) return NTCP_ERR_NULL_POINTER;
-    if (streamID < 0 || streamID >= MAX_STREAMS || !c->streams[streamID].active) return NTCP_ERR_STREAMING_STOPPED;
-    s = &c->streams[streamID];
+    s = &c->streams[streamID % MAX_STREAMS];
+    if (streamID < 0 || !s->active || s->id != streamID) return NTCP_ERR_STREAMING_STOPPED;
     pthread_mutex_lock(&s->lock);
     if (s->head == NULL) {
         int stopped = s->stopped;
