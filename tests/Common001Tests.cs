@@ -28,6 +28,20 @@ namespace Ralneno.Tests
         }
 
         [Fact]
+        public void SignatureWithPkcs8KeyFileVerifiesWithX509PublicKeyFile()
+        {
+            var key = new RSACryptoServiceProvider(1024);
+            string priv = Path.GetTempFileName(), pub = Path.GetTempFileName();
+            File.WriteAllText(priv, Pem("PRIVATE KEY", Der.Pkcs8Private(key.ExportParameters(true))));
+            File.WriteAllText(pub, Pem("PUBLIC KEY", Der.X509Public(key.ExportParameters(false))));
+
+            string sig = CryptoHelper.createSignature(priv, CryptoHelper.KeyFileKind.OpenSSL, "Kennzeichen;M-AB 123");
+            var rsaPublic = CryptoHelper.createRsaCryptoServiceProvider(pub, CryptoHelper.KeyFileKind.OpenSSL);
+
+            Assert.True(CryptoHelper.veriSig(rsaPublic, "Kennzeichen;M-AB 123", sig));
+        }
+
+        [Fact]
         public void MachineIdWithoutWmiIsTheFixedIdSignedWithTheKey()
         {
             string id = CryptoHelper.MachineId;

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 
 namespace Ralneno.Tests
 {
-    /// <summary>Writes an RSA key as PKCS#1 DER, as openssl does, for the key files the tests make.</summary>
+    /// <summary>Writes an RSA key as DER, as openssl does, for the key files the tests make.</summary>
     static class Der
     {
         static byte[] Tlv(byte tag, byte[] v)
@@ -24,6 +24,21 @@ namespace Ralneno.Tests
         public static byte[] Pkcs1Private(RSAParameters p)
         {
             return Tlv(0x30, new[] { Int(new byte[] { 0 }), Int(p.Modulus), Int(p.Exponent), Int(p.D), Int(p.P), Int(p.Q), Int(p.DP), Int(p.DQ), Int(p.InverseQ) }.SelectMany(b => b).ToArray());
+        }
+
+        static readonly byte[] RsaAlgorithm = Tlv(0x30, new byte[] { 6, 9, 0x2a, 0x86, 0x48, 0x86, 0xf7, 0x0d, 1, 1, 1, 5, 0 });
+
+        /// <summary>"PRIVATE KEY" (PKCS#8), as openssl pkcs8 -topk8 writes it.</summary>
+        public static byte[] Pkcs8Private(RSAParameters p)
+        {
+            return Tlv(0x30, Int(new byte[] { 0 }).Concat(RsaAlgorithm).Concat(Tlv(4, Pkcs1Private(p))).ToArray());
+        }
+
+        /// <summary>"PUBLIC KEY" (X.509 SubjectPublicKeyInfo), as openssl rsa -pubout writes it.</summary>
+        public static byte[] X509Public(RSAParameters p)
+        {
+            var key = Tlv(0x30, Int(p.Modulus).Concat(Int(p.Exponent)).ToArray());
+            return Tlv(0x30, RsaAlgorithm.Concat(Tlv(3, new byte[] { 0 }.Concat(key).ToArray())).ToArray());
         }
     }
 }

@@ -118,8 +118,8 @@ namespace Drive.Encryption
 
             public void Skip()
             {
-                int tag = data[pos];
-                pos += Tag(tag);
+                int len = Tag(data[pos]);
+                pos += len;
             }
 
             public byte[] Integer(int size = 0)
