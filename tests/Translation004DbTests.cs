@@ -23,7 +23,7 @@ namespace Ralneno.Tests
                 conn.Open();
                 new SqlCeCommand { Connection = conn, CommandText = sql.ReadToEnd() }.ExecuteNonQuery();
             }
-            rsLanguages.db.com_GetLanguages(true);
+            rsLanguages.db.com_GetLanguages();
         }
     }
 
@@ -41,6 +41,8 @@ namespace Ralneno.Tests
         {
             Assert.Equal(new[] { "_Origin", "German", "English" }, ListLanguages._List.Values.OrderBy(l => l.nLanguageID).Select(l => l.strLanguage).Take(3));
             Assert.True(rsLanguages.IsOK);
+            var errors = rsLanguages.dbe.BaseErrors.Select(e => e.BE_ID).ToList();
+            Assert.Equal(ErrorTable.tableErrors.Keys.Select(k => (int)k).OrderBy(k => k), errors.OrderBy(k => k));
             int id = rsLanguages.db.com_InsertLanguage("Dansk", 3, out bool isNew);
             Assert.True(isNew);
             Assert.Equal(1035, id);
