@@ -88,6 +88,25 @@ namespace Ralneno.Tests
         }
 
         [Fact]
+        public void JpegFileLargerThanTheLimitIsReadHalved()
+        {
+            var rnd = new Random(3);
+            var bmp = new Bitmap(800, 600);
+            for (int y = 0; y < 600; y++)
+                for (int x = 0; x < 800; x++)
+                    bmp.SetPixel(x, y, Color.FromArgb(rnd.Next(256), rnd.Next(256), rnd.Next(256)));
+            string dir = Path.Combine(Directories.App, "imgtest");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Rauschen.jpg");
+            DBImages.WriteToJPEG(DBImages.GetJPEGBytes(bmp), file);
+            Assert.True(new FileInfo(file).Length > 100000);
+
+            byte[] small = DBImages.ReadFromJPEGFile(file, 100000);
+            Assert.True(small.Length <= 100000);
+            Assert.True(DBImages.CreateFromJpegField(small).Width < 800);
+        }
+
+        [Fact]
         public void MoneyTimeAndVatConversions()
         {
             Assert.Equal(1234, Globals.Money2Integer(12.34m));

@@ -147,7 +147,7 @@ namespace TELLERIO.Common.Imaging
                         System.IO.FileInfo f = new System.IO.FileInfo(FilePath); 
                         string fPath = f.DirectoryName;
                         string fName = f.Name;
-                        string sfPath = fPath+string.Format(@"\NeuKodiert_{0}.jpg", i);
+                        string sfPath = Path.Combine(fPath, string.Format("NeuKodiert_{0}.jpg", i));
                         if (File.Exists(sfPath))
                         {
                             File.Delete(sfPath);
