@@ -89,6 +89,15 @@ namespace Ralneno.Tests
         }
 
         [Fact]
+        public void BroadcastIsAnsweredByTheCamera()
+        {
+            Assert.Equal(0, VRCClient.ReceiveBufferBroadcast("127.0.0.1", 31100, 1000, (int)Codes.VrcCommandCode.SC_CMD_READ_IO, out List<byte[]> rx));
+            Assert.Single(rx);
+            Assert.Equal(0, BufferInterface.Interpreter_GetInt32(out int number, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_INPUT_NUMBER, rx[0]));
+            Assert.Equal(2, number);
+        }
+
+        [Fact]
         public void StreamsDeliverLiveImagesDiagnosticsSemaphoresAndTheArchive()
         {
             Bitmap live = null;

@@ -1,6 +1,6 @@
 // Stand-in for a Tattile VEGA camera (a device), speaking the framing of the ntcp stand-in (stubs/ntcp):
-// commands on its port (inputs, outputs, no-op), streams (live JPEG, diagnostic, semaphore, video archive)
-// on connections of their own, and plate events pushed to the service's receiver.
+// commands on its port (inputs, outputs, no-op), also as UDP broadcasts to that port, streams (live JPEG, diagnostic,
+// semaphore, video archive) on connections of their own, and plate events pushed to the service's receiver.
 //   VegaCamera.exe [ip:port of the camera, 127.0.0.1:31000] [ip:port of the receiver, 127.0.0.1:32000]
 // Commands on standard input:
 //   plate <text> [GOAWAY|APPROACH]   a vehicle read: the event goes to the receiver
@@ -31,6 +31,8 @@ namespace Ralneno.Stubs
             var listener = new TcpListener(camera);
             listener.Start();
             new Thread(() => { while (true) { var c = listener.AcceptTcpClient(); new Thread(() => Serve(c)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
+            var udp = new UdpClient(new IPEndPoint(IPAddress.Any, camera.Port));   // broadcasts reach only a socket bound to any address
+            new Thread(() => ServeBroadcasts(udp)) { IsBackground = true }.Start();
             Console.WriteLine("VEGA camera ready at {0}", camera);
 
             for (string line; (line = Console.ReadLine()) != null;)
@@ -69,39 +71,61 @@ namespace Ralneno.Stubs
                         Stream(w, BitConverter.ToInt32(payload, 8));
                         return;
                     }
-                    byte[] answer = null;
-                    int used = 0, error = 0;
-                    switch ((Codes.VrcCommandCode)command)
-                    {
-                        case Codes.VrcCommandCode.SC_CMD_READ_IO:
-                            BufferInterface.Interpreter_SetInt32(ref answer, ref used, 2, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_INPUT_NUMBER);
-                            BufferInterface.Interpreter_SetInt32(ref answer, ref used, inputs, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_INPUT_STATUS);
-                            BufferInterface.Interpreter_SetInt32(ref answer, ref used, 2, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_OUTPUT_NUMBER);
-                            BufferInterface.Interpreter_SetInt32(ref answer, ref used, outputs, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_OUTPUT_STATUS);
-                            break;
-                        case Codes.VrcCommandCode.SC_CMD_OUTPUT_ON:
-                        case Codes.VrcCommandCode.SC_CMD_OUTPUT_OFF:
-                            BufferInterface.Interpreter_GetInt32(out int output, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_OUTPUT_SEL_NUMBER, payload);
-                            bool on = command == (int)Codes.VrcCommandCode.SC_CMD_OUTPUT_ON;
-                            outputs = on ? outputs | 1 << output : outputs & ~(1 << output);
-                            Console.WriteLine("output {0} {1}", output, on ? "on" : "off");
-                            break;
-                        case Codes.VrcCommandCode.SC_CMD_NO_OP:
-                            break;
-                        default:
-                            Console.WriteLine("command {0}", command);
-                            error = 1;
-                            break;
-                    }
-                    w.Write(error);
-                    w.Write(used);
-                    if (used > 0) w.Write(answer, 0, used);
+                    w.Write(Answer(command, payload));
                     w.Flush();
                 }
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
             finally { client.Close(); }
+        }
+
+        /// <summary>Answers each command datagram (a broadcast to the camera's port) with one datagram to its sender.</summary>
+        static void ServeBroadcasts(UdpClient udp)
+        {
+            while (true)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                var r = new BinaryReader(new MemoryStream(udp.Receive(ref from)));
+                int command = r.ReadInt32(), channel = r.ReadInt32();
+                byte[] answer = Answer(command, r.ReadBytes(r.ReadInt32()));
+                udp.Send(answer, answer.Length, from);
+            }
+        }
+
+        /// <summary>The answer to a command (camera error, length, payload), over TCP and to a broadcast alike.</summary>
+        static byte[] Answer(int command, byte[] payload)
+        {
+            byte[] answer = null;
+            int used = 0, error = 0;
+            switch ((Codes.VrcCommandCode)command)
+            {
+                case Codes.VrcCommandCode.SC_CMD_READ_IO:
+                    BufferInterface.Interpreter_SetInt32(ref answer, ref used, 2, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_INPUT_NUMBER);
+                    BufferInterface.Interpreter_SetInt32(ref answer, ref used, inputs, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_INPUT_STATUS);
+                    BufferInterface.Interpreter_SetInt32(ref answer, ref used, 2, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_OUTPUT_NUMBER);
+                    BufferInterface.Interpreter_SetInt32(ref answer, ref used, outputs, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_OUTPUT_STATUS);
+                    break;
+                case Codes.VrcCommandCode.SC_CMD_OUTPUT_ON:
+                case Codes.VrcCommandCode.SC_CMD_OUTPUT_OFF:
+                    BufferInterface.Interpreter_GetInt32(out int output, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_OUTPUT_SEL_NUMBER, payload);
+                    bool on = command == (int)Codes.VrcCommandCode.SC_CMD_OUTPUT_ON;
+                    outputs = on ? outputs | 1 << output : outputs & ~(1 << output);
+                    Console.WriteLine("output {0} {1}", output, on ? "on" : "off");
+                    break;
+                case Codes.VrcCommandCode.SC_CMD_NO_OP:
+                    break;
+                default:
+                    Console.WriteLine("command {0}", command);
+                    error = 1;
+                    break;
+            }
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            w.Write(error);
+            w.Write(used);
+            if (used > 0) w.Write(answer, 0, used);
+            return ms.ToArray();
         }
 
         /// <summary>Answers a stream request, then pushes its frames until the client closes the connection.</summary>

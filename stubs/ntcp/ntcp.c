@@ -4,6 +4,7 @@
  *   TLV entry:        code int32, length int32, data
  *   command:          command int32, channel int32, length int32, payload   (client -> camera)
  *   command answer:   camera error int32, length int32, payload            (camera -> client)
+ *   broadcast:        the command as one UDP datagram to the cameras' port, each camera answering with one datagram
  *   stream request:   command -1, channel, length, then start, stop and stream code int32 and the start payload
  *   stream frame,
  *   pushed event:     length int32, payload
@@ -20,6 +21,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/socket.h>
+#include <sys/time.h>
 #include <unistd.h>
 
 enum {
@@ -319,6 +321,59 @@ int vrcClient_NOP(void *socket)
 {
     int err = 0;
     return vrcClient_SendCommand(socket, 25150, NULL, 0, NULL, NULL, &err);
+}
+
+/* sends the command to every camera at remotePort and gathers their answers until timeoutMs has passed */
+int vrcClient_SendCommandBroadcast(const char *localIP, uint16_t remotePort, int timeoutMs, int command, const void *buffer_tx, int buffer_tx_size,
+                                   uint8_t **buffer_rx, int *buffer_rx_size, int *buffer_rx_count, int buffer_rx_max, int *internal_error)
+{
+    struct sockaddr_in la = { 0 }, to = { 0 };
+    struct timeval end, now;
+    uint8_t *dgram, answer[65536];
+    int32_t head[3];
+    int fd, on = 1;
+    if (buffer_rx == NULL || buffer_rx_size == NULL || buffer_rx_count == NULL) return NTCP_ERR_NULL_POINTER;
+    *buffer_rx_count = 0;
+    la.sin_family = AF_INET;
+    if (localIP == NULL || inet_pton(AF_INET, localIP, &la.sin_addr) != 1) return NTCP_ERR_INVALID_IP;
+    fd = socket(AF_INET, SOCK_DGRAM, 0);
+    if (fd < 0) return NTCP_ERR_SOCKET_INIT;
+    setsockopt(fd, SOL_SOCKET, SO_BROADCAST, &on, sizeof(on));
+    if (bind(fd, (struct sockaddr *)&la, sizeof(la)) != 0) { close(fd); return NTCP_ERR_SOCKET_BIND; }
+    head[0] = command;
+    head[1] = 0;
+    head[2] = buffer_tx != NULL ? buffer_tx_size : 0;
+    dgram = malloc(sizeof(head) + head[2]);
+    memcpy(dgram, head, sizeof(head));
+    if (head[2] > 0) memcpy(dgram + sizeof(head), buffer_tx, head[2]);
+    to.sin_family = AF_INET;
+    to.sin_port = htons(remotePort);
+    to.sin_addr.s_addr = htonl(INADDR_BROADCAST);
+    if (sendto(fd, dgram, sizeof(head) + head[2], 0, (struct sockaddr *)&to, sizeof(to)) < 0) { free(dgram); close(fd); return NTCP_ERR_SOCKET_GENERIC; }
+    free(dgram);
+    gettimeofday(&end, NULL);
+    end.tv_sec += timeoutMs / 1000;
+    end.tv_usec += timeoutMs % 1000 * 1000;
+    for (;;) {
+        struct pollfd pfd = { fd, POLLIN, 0 };
+        int32_t err, len;
+        ssize_t n;
+        long left;
+        gettimeofday(&now, NULL);
+        left = (end.tv_sec - now.tv_sec) * 1000 + (end.tv_usec - now.tv_usec) / 1000;
+        if (*buffer_rx_count >= buffer_rx_max || left <= 0 || poll(&pfd, 1, left) != 1) break;
+        n = recv(fd, answer, sizeof(answer), 0);
+        if (n < 8) continue;
+        memcpy(&err, answer, 4);
+        memcpy(&len, answer + 4, 4);
+        if (len < 0 || len > n - 8) continue;
+        if (internal_error != NULL && err != 0) *internal_error = err;
+        buffer_rx[*buffer_rx_count] = malloc(len > 0 ? len : 1);
+        memcpy(buffer_rx[*buffer_rx_count], answer + 8, len);
+        buffer_rx_size[(*buffer_rx_count)++] = len;
+    }
+    close(fd);
+    return NTCP_OK;
 }
 
 /* ---------- streams: one connection each, frames collected by a thread ---------- */
