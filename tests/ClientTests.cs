@@ -113,6 +113,7 @@ namespace Ralneno.Tests
             Assert.Equal(new[] { "HH-QQ 1", "HH-QQ 2" }, api.Img_FindVrn("QQ").OrderBy(v => v));
             Assert.Equal(new[] { "Keine Treffer" }, api.Img_FindVrn("ZZZZ"));
             Assert.Equal(new byte[] { 0xFF, 0xD8, 1, 2 }, api.Img_GetImage("Kamera 9\\2999-01-01\\x.jpg"));
+            Assert.Null(api.Img_GetImage("..\\Data\\PCbase.sdf"));
 
             var steps = new List<int>();
             client::Ralneno.Connect.ClientAPI.delCleanupProgress onStep = s => { lock (steps) steps.Add(s); };

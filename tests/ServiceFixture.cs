@@ -102,11 +102,12 @@ namespace Ralneno.Tests
 
         public VegaFixture() : base("", () =>
         {
-            UseOnly("INSERT INTO Cameras (C_Number, C_Name, C_IpAddress, C_OutOpenPulse) VALUES (2, 'Kamera V', '127.0.0.1', 300)", "VEGA");
+            // a second VEGA camera, started first, that no camera answers
+            UseOnly("INSERT INTO Cameras (C_Number, C_Name, C_IpAddress, C_OutOpenPulse) VALUES (1, 'Kamera W', '127.0.0.2', 300), (2, 'Kamera V', '127.0.0.1', 300)", "VEGA");
             Camera = Start("VegaCamera.exe 127.0.0.1:31000 127.0.0.1:32000", CameraOutput);
         })
         {
-            Assert.True(Wait.For(() => (Api.GetCameraNames() ?? new List<string>()).Count == 1, 30000));
+            Assert.True(Wait.For(() => (Api.GetCameraNames() ?? new List<string>()).Count == 2, 30000));
         }
 
         public override void Dispose()

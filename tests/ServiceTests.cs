@@ -23,6 +23,15 @@ namespace Ralneno.Tests
             Assert.Null(CheckDatabase.ExecuteScalar(CheckDatabase.gCmd, "SELECT I_ID, I_Camera, I_Date, I_ImagePath, I_VRN FROM Images WHERE I_ID < 0"));
             Assert.Null(CheckDatabase.ExecuteScalar(CheckDatabase.gCmd, "SELECT GS_Key, GS_Value, GS_Descr FROM GlobalSettings WHERE GS_Key = ''"));
             Assert.Equal(0, CheckDatabase.ExecuteScalar(CheckDatabase.gCmd, "SELECT COUNT(C_Location) FROM Cameras WHERE C_Id < 0"));
+            Assert.Equal(32, ((string)CheckDatabase.ExecuteScalar(CheckDatabase.gCmd, "SELECT GS_Value FROM GlobalSettings WHERE GS_Key = 'GUID'")).Length);
+            Assert.Equal(true, CheckDatabase.ExecuteScalar(CheckDatabase.gCmd, "SELECT ModificationOK FROM DBSchemaVersion WHERE VersionMajor = 14"));
+        }
+
+        [Fact]
+        public void FailingSchemaStepIsRecordedAsFailed()
+        {
+            CheckDatabase.UpgradeSchema(15, 9, "ALTER TABLE [Cameras] ADD [C_Name] INT");
+            Assert.Equal(false, CheckDatabase.ExecuteScalar(CheckDatabase.gCmd, "SELECT ModificationOK FROM DBSchemaVersion WHERE VersionMajor = 15 AND VersionMinor = 9"));
         }
 
         [Fact]

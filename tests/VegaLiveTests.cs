@@ -32,7 +32,7 @@ namespace Ralneno.Tests
                 VegaFixture.Camera.StandardInput.WriteLine("plate MVG5 GOAWAY");
                 Assert.True(seen("lp Kamera V MVG5"));
                 Assert.Equal("MVG5", Api.GetLp("Kamera V"));
-                var cs = Api.GetCameraStates().Single();
+                var cs = Api.GetCameraStates().Single(c => c.Name == "Kamera V");
                 Assert.Equal(client::Ralneno.Connect.LprWcfService.enDirection.backwards, cs.Direction);
 
                 lock (events) events.Clear();

@@ -95,7 +95,7 @@ namespace System.Data.SqlServerCe
 
         internal static string ToSQLite(string sql)
         {
-            sql = sql.Replace("[dbo].", "").Replace("scope_identity()", "last_insert_rowid()").Replace("@@ROWCOUNT", "changes()");
+            sql = sql.Replace("[dbo].", "").Replace("scope_identity()", "last_insert_rowid()").Replace("@@ROWCOUNT", "changes()").Replace("NEWID()", "lower(hex(randomblob(16)))");
             sql = Regex.Replace(sql, @"\bN'", "'");
             sql = Regex.Replace(sql, @"^INSERT \[", "INSERT INTO [", RegexOptions.Multiline);
             sql = Regex.Replace(sql, @"\bint(eger)?\s+(PRIMARY KEY\s+)?IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER PRIMARY KEY", RegexOptions.IgnoreCase);

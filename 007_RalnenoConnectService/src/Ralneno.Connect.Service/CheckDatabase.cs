@@ -159,7 +159,8 @@ namespace Ralneno.Connect
         {
             try
             {
-                ExecuteScalar(gCmd, strSQL);
+                gCmd.CommandText = strSQL;
+                gCmd.ExecuteNonQuery();
                 UpdateSchemaVersion(strSQL, nMajor, nMinor, true, "OK");
             }
             catch (Exception exc)
@@ -279,7 +280,7 @@ namespace Ralneno.Connect
 
             if (nDatabaseVersionAct < 14)
             {
-                UpgradeSchema(14, 1, "INSERT INTO GlobalSettings (GS_Key,GS_Value) VALUES ('GUID', NEWID()");
+                UpgradeSchema(14, 1, "INSERT INTO GlobalSettings (GS_Key,GS_Value) VALUES ('GUID', NEWID())");
             }
             if (nDatabaseVersionAct < 15)
             {
@@ -290,7 +291,8 @@ namespace Ralneno.Connect
 
         public static string GetGlobalKey(string GS_KEY)
         {
-            return GetConn().GlobalSettings.Where(k => k.GS_Key == GS_KEY).Select(k => k.GS_Value).SingleOrDefault();
+            using (var db = GetConn())
+                return db.GlobalSettings.Where(k => k.GS_Key == GS_KEY).Select(k => k.GS_Value).SingleOrDefault();
         }
     }
 }

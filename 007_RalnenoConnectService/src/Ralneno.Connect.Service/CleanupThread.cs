@@ -20,8 +20,11 @@ namespace Ralneno.Connect
 
         private static void threadCleanup(object state)
         {
-            if (IsRunning) return;
-            IsRunning = true;
+            lock (typeof(CleanupThread))
+            {
+                if (IsRunning) return;
+                IsRunning = true;
+            }
             DateTime DateLimit = (DateTime)state;
             Log.Write("threadCleanup", enLogLevel.Protocol, string.Format("Bereinigung gestartet, löschen bis {0} =============================================",
                 DateLimit.ToString("g")));
@@ -48,7 +51,7 @@ namespace Ralneno.Connect
                 }
                 //
                 // wegen Thumbnails den halben Wert ansetzen
-                nMaxDirCount = nMaxDirCount/2;
+                nMaxDirCount = nMaxDirCount*2;
 
                 foreach (var dir in directories)
                 {

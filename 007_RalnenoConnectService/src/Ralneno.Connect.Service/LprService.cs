@@ -692,6 +692,7 @@ namespace Ralneno.Connect
         public Boolean ModeUncontrolled(String NameCamera, bool? mode)
         {
             CamState cs = DeviceManager.drvCameras.GetCamState(NameCamera);
+            if (cs == null) return false;
             if (mode != null)
             {
                 cs.C_FreePassage = mode.Value;
@@ -937,7 +938,8 @@ namespace Ralneno.Connect
         {
             FileInfo fi = new FileInfo(Assembly.GetExecutingAssembly().Location);
             string file = String.Format("{0}\\Images\\{1}", fi.DirectoryName, path);
-            if (File.Exists(file))
+            // nur Dateien unterhalb von Images
+            if (Path.GetFullPath(file.Replace('\\', '/')).StartsWith(Path.GetFullPath(String.Format("{0}/Images/", fi.DirectoryName))) && File.Exists(file))
             {
                 return DBImages.ReadFromJPEGFile(file);
             }

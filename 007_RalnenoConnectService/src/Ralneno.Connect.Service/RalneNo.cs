@@ -213,6 +213,7 @@ namespace Ralneno.Connect
 		public bool SavePic(byte[] rawJpeg)
 		{
 			DateTime dt = DateTime.Now;
+			bool bSaved = false;
 			try
 			{
 				string fn;
@@ -234,10 +235,11 @@ namespace Ralneno.Connect
 				oImg.I_ImagePath = $"{subDir1}\\{subDir2}\\{fn}";
 				oImg.I_VRN = m_Cfg.LastVrn;
 				LprService._Instance.SaveImages(oImg);
+				bSaved = true;
 			}
 			catch (Exception ex) { Log.WriteExc(Log.GetCurrentMethod(this), ex); }
 			CreateCsvRecord(m_Cfg.Name, m_Cfg.LastVrn);
-			return false;
+			return bSaved;
 		}
 
 		public static string UriBuilder(string ip, string Group, string Module, string Params)
@@ -375,6 +377,7 @@ namespace Ralneno.Connect
 						KameraOnline = 0;
 						FireOnSerialPic(this);
 						Thread.Sleep(10000);
+						client.Dispose();
 						client = new HttpClient();
 						startMeasure = DateTime.Now;
 						Counter = 0;
@@ -403,6 +406,7 @@ namespace Ralneno.Connect
 					KameraOnline = 0;
 					FireOnSerialPic(this);
 					Thread.Sleep(10000);
+					client.Dispose();
 					client = new HttpClient();
 					startMeasure = DateTime.Now;
 					Counter = 0;
@@ -431,7 +435,7 @@ namespace Ralneno.Connect
 			Log.Write("RalneNo.DownloadPageAsync", enLogLevel.WARNING, $"Frame capturing stopped");
 		}
 
-		private static bool bRuns;
+		private bool bRuns;
 		private bool ThreadActive;
 		public bool CaptureFrame()
 		{
@@ -439,6 +443,7 @@ namespace Ralneno.Connect
 			{
 				return false;
 			}
+			ThreadActive = true;
 			try
 			{
 				Task task = new Task(() => DownloadPageAsyncSingle());
@@ -573,7 +578,7 @@ namespace Ralneno.Connect
 		{
 			if (m_Cfg.C_OutOpenBarrier < 1) return;
 			OutParams newState = (OutParams)param;
-			HttpClient client = new HttpClient();
+			using (HttpClient client = new HttpClient())
 			try
 			{
 				String url = UriBuilder(m_Cfg.C_IpAddress, "trigger", "gpiotrigger", (newState.StartState == GpioState.Active) ? "gpout=1&wfilter=1" : "gpout=0&wfilter=1");
