@@ -118,11 +118,15 @@ namespace Ralneno.Tests
             Assert.Equal("-0,05 €", Converters.DisplayCurrency(-5));
             Assert.Equal(new DateTime(2021, 3, 4, 5, 6, 7), Converters.StringToDateTime(Converters.DateTimeToString(new DateTime(2021, 3, 4, 5, 6, 7))));
 
+            Assert.True(Globals.CurrenyParse(Globals.CurrencyFormat(1234), out int cents));
+            Assert.Equal(1234, cents);
+
             VAT.SetParams(19.0);
-            Assert.Equal(19, VAT.Calculate(119));
-            VAT.SetParams(19.0, true);
             Assert.Equal(19, VAT.Calculate(100));
+            VAT.SetParams(19.0, true);
+            Assert.Equal(19, VAT.Calculate(119));
             Assert.Equal(19m, Math.Round(VAT.TaxRate(119m, 19m), 6));
+            Assert.Equal(0m, VAT.TaxRate(100m, 0m));
 
             Assert.Equal("08:05", new SmallTimeSpan("8:05").ToString());
             Assert.Equal(125, new SmallTimeSpan(2, 5).TotalMinutes);
@@ -201,8 +205,13 @@ namespace Ralneno.Tests
             Assert.Equal(new DateTime(2022, 1, 2, 3, 4, 5), CsvString.ReadDateCompact(csv.Req[2]));
 
             var info = new InfoStringList(new System.Collections.Generic.List<string> { "eins", "zwei" });
-            Assert.Equal(new[] { "eins", "zwei" }, InfoStringList.Parse(info.ToString()).Skip(1));
+            Assert.Equal(new[] { "eins", "zwei" }, InfoStringList.Parse(info.ToString()));
             Assert.Equal(new[] { "**ERROR**" }, InfoStringList.Parse("!"));
+
+            var ev = new TELLERIO.Common.Definitions.Events.vdevEvents("Dialog", "Betrag", 12.5m, false);
+            Assert.Same(ev, ev.Compare(typeof(string), "Betrag", 12.5m, false));
+            Assert.Null(ev.Compare(typeof(string), "Betrag", 13.5m, false));
+            Assert.Equal("MotherBoard_X17", Enums.HWDriversMakeShortName(HWDrivers.DigitIO_MotherBoard_X17));
         }
 
         [Fact]
@@ -228,6 +237,14 @@ namespace Ralneno.Tests
             Assert.Equal(5, enc.connectTimeout);
             Assert.Equal(enc.ConnectionString, new DbServer.ConnectionStringEncoder(enc.ConnectionString).ConnectionString);
             Assert.StartsWith("Data Source=srv;Initial Catalog=db;Integrated Security=True", new DbServer.ConnectionStringEncoder("srv", "db", "", "", true).ConnectionString);
+
+            enc = new DbServer.ConnectionStringEncoder("Data Source=srv;User ID=u;Password=a=b");
+            Assert.Equal("a=b", enc.Password);
+            Assert.Equal(30, enc.connectTimeout);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try { Assert.Equal("20210304 17:06:07", DbServer.SqlFormatDate(new DateTime(2021, 3, 4, 17, 6, 7))); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]
@@ -248,6 +265,18 @@ namespace Ralneno.Tests
             Assert.Equal("B-CD42", result.m_VRN);
             Assert.Equal(11, result.m_VRNREfID);
             Assert.Equal("0;1;10;???;1;2;11;B-CD42;", result.ToString());
+
+            var carina = new VispaDef.CarinaResult("B-CD42", 70, 1);
+            carina.tiplist[0].text[0].code = 'B';
+            carina.tiplist[0].text[0].quality = 90;
+            byte[] bytes = carina.m_Stream;
+            Assert.Equal(VispaDef.CarinaResult.Length, bytes.Length);
+            var back = new VispaDef.CarinaResult(bytes);
+            Assert.Equal("B-CD42", back._VRN);
+            Assert.Equal('B', back.tiplist[0].text[0].code);
+            Assert.Equal(90, back.tiplist[0].text[0].quality);
+            Assert.Equal("B-CD42", new string(back.wtext, 0, 6));
+            Assert.Equal(VispaDef.CarinaResult.Length, new VispaDef.CarinaResult(new string('X', 40), 70, 1).m_Stream.Length);
         }
 
         [Fact]

@@ -170,7 +170,7 @@ namespace TELLERIO.Common.Definitions
 		{
 			InfoStringList slist = new InfoStringList();
 			string[] tmp = val.Split(separator.ToCharArray());
-			for(int i=1; i<tmp.Length;i++)
+			for(int i=2; i<tmp.Length;i++)
 			{
 				if(tmp[i].Length>=1) slist.Add(tmp[i]);
 			}
@@ -570,7 +570,7 @@ namespace TELLERIO.Common.Definitions
 				}
 				catch
 				{
-					return (new ASCIIEncoding()).GetString(text,0,20); //try ascii as backup
+					return (new ASCIIEncoding()).GetString(szInfo,0,20); //try ascii as backup
 				}
 			}
 			set

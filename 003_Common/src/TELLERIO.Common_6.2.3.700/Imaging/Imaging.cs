@@ -106,10 +106,11 @@ namespace TELLERIO.Common.Imaging
                 if (File.Exists(FilePath) == false)
                     return (null);
 
-                System.IO.Stream oStreamFile = System.IO.File.OpenRead(FilePath);
-                bIM = new byte[oStreamFile.Length];
-                oStreamFile.Read(bIM, 0, (int)oStreamFile.Length);
-                oStreamFile.Dispose();
+                using (System.IO.Stream oStreamFile = System.IO.File.OpenRead(FilePath))
+                {
+                    bIM = new byte[oStreamFile.Length];
+                    oStreamFile.Read(bIM, 0, (int)oStreamFile.Length);
+                }
             }
             catch
             {
@@ -130,10 +131,11 @@ namespace TELLERIO.Common.Imaging
 
                 do
                 {
-                    oStreamFile = System.IO.File.OpenRead(FilePath);
-                    bIM = new byte[oStreamFile.Length];
-                    oStreamFile.Read(bIM, 0, (int)oStreamFile.Length);
-                    oStreamFile.Close();
+                    using (oStreamFile = System.IO.File.OpenRead(FilePath))
+                    {
+                        bIM = new byte[oStreamFile.Length];
+                        oStreamFile.Read(bIM, 0, (int)oStreamFile.Length);
+                    }
 
                     NewLength = bIM.Length;
                     if (NewLength > MaxSize)
@@ -153,6 +155,8 @@ namespace TELLERIO.Common.Imaging
                             File.Delete(sfPath);
                         }
                         SaveJPGWithCompressionSetting(newImage, sfPath, 80);
+                        newImage.Dispose();
+                        image.Dispose();
 
                         i++;
                         FilePath = sfPath;
@@ -207,7 +211,7 @@ namespace TELLERIO.Common.Imaging
             {
                 Log.WriteExc("BitmapImageFromJpegBytes", ex);
                 Log.Write("BitmapImageFromJpegBytes", enLogLevel.L01_Errors, string.Format("Filesize = {0} Bytes", jpeg.Length));
-                img = BitmapImageFromBitmap(m_EmptyImage) as BitmapImage;
+                img = BitmapImageFromJpegBytes(GetJPEGBytes(m_EmptyImage));
             }
 
             return (img);

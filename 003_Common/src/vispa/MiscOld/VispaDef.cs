@@ -54,6 +54,11 @@ namespace TELLERIO.Common.Definitions
             {
                 CSV = new CsvString(Size);
                 CSV.SetField(0, Commands.GetPho);
+                Command = Commands.GetPho;
+                Timeout = nTimeout;
+                this.NameCamera = NameCamera;
+                Lpr = bLpr;
+                ColorRec = bColor;
 
                 CSV.SetField(1, nTimeout);
                 CSV.SetField(2, NameCamera);
@@ -127,6 +132,8 @@ namespace TELLERIO.Common.Definitions
                 set
                 {
                     strFullCommand = value.CSV.strReq;
+                    strListCommands = strFullCommand.Split(';');
+                    iCount = strListCommands.Length;
                 }
             }
         }
@@ -303,7 +310,8 @@ namespace TELLERIO.Common.Definitions
             {
                 get
                 {
-                    BinaryWriter oBW = new BinaryWriter(new MemoryStream(new byte[Length]));
+                    MemoryStream ms = new MemoryStream(new byte[Length]);
+                    BinaryWriter oBW = new BinaryWriter(ms, Encoding.Unicode);
 
                     ASCIIEncoding E = new ASCIIEncoding();
 
@@ -313,11 +321,12 @@ namespace TELLERIO.Common.Definitions
 
                     byte[] dat;
 
-                    dat = E.GetBytes(_VRN);
+                    dat = E.GetBytes(_VRN ?? "");
 
                     int i = 0;
                     foreach (byte b in dat)
                     {
+                        if (i == 31) break;
                         lptext[i] = b;
                         i++;
                     }
@@ -347,17 +356,17 @@ namespace TELLERIO.Common.Definitions
                     oBW.Write(lpxsize);
                     oBW.Write(lpysize);
 
-                    oBW.Write(wtext);
+                    oBW.Write(wtext, 0, Math.Min(wtext.Length, 32));
 
                     oBW.Close();
-                    return null;
+                    return ms.ToArray();
                 }
                 set
                 {
                     if (value.Length < Length)
                         return;
 
-                    BinaryReader oBR = new BinaryReader(new MemoryStream(value));
+                    BinaryReader oBR = new BinaryReader(new MemoryStream(value), Encoding.Unicode);
 
                     ASCIIEncoding E = new ASCIIEncoding();
 
@@ -446,8 +455,9 @@ namespace TELLERIO.Common.Definitions
                 {
                     for (int i = 0; i < 5; i++)
                     {
-                        text[i] = new tipchar();
-                        w.Write(text[i].code);
+                        if (text[i] == null)
+                            text[i] = new tipchar();
+                        w.Write((UInt16)text[i].code);
                         w.Write(text[i].quality);
                     }
                 }

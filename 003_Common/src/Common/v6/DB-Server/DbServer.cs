@@ -21,6 +21,7 @@ namespace TELLERIO.Common {
 			}
 
 			public ConnectionStringEncoder( string strConnection ) {
+				connectTimeout = 30;
 				ConnectionString = strConnection;
 			}
 
@@ -38,7 +39,7 @@ namespace TELLERIO.Common {
 				}
 				set {
 					foreach (string para in value.Split( SeparatorConnString )) {
-						string[] PV = para.Split( SeparatorParam );
+						string[] PV = para.Split( SeparatorParam, 2 );
 						string s = PV[0].ToUpper();
 						if (s.StartsWith( "DATA" )) {
 							Server = PV[1];
@@ -110,7 +111,7 @@ namespace TELLERIO.Common {
 		}
 
 		public static string SqlFormatDate( DateTime dt ) {
-			return string.Format( "{0} {1}", dt.ToShortDateString(), dt.ToLongTimeString() );
+			return dt.ToString( "yyyyMMdd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
 		}
 
 	}

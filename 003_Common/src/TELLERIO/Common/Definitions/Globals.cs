@@ -133,7 +133,7 @@ namespace TELLERIO.Common.Definitions
         {
             try
             {
-                decimal dMoney = decimal.Parse(text.Replace(".", ""), NumberStyles.Currency);
+                decimal dMoney = decimal.Parse(text.Replace(m_DecimalChar.ToString(), CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator), NumberStyles.Currency);
                 OutVal = (int)(dMoney * 100);
                 return true;
             }

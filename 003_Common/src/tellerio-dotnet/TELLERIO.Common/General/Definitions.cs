@@ -45,7 +45,7 @@ namespace TELLERIO.Common.Definitions
             string strLongName = hwd.ToString();
             arrStrings = strLongName.Split ('_');
             if (arrStrings.Length > 1) {
-                strShortName = arrStrings[1];
+                strShortName = strLongName.Substring(strLongName.IndexOf('_') + 1);
             } else {
                 strShortName = strLongName;
             }

@@ -151,7 +151,7 @@ namespace TELLERIO.Common.Definitions.Events
         {
             string dialogClassName = TypeString(oInfo);
             string propertyClassName = Property == null ? "<null>" : TypeString(Property);
-            string propValue = PropValue == null ? "<null>" : TypeString(PropValue);
+            string propValue = PropValue == null ? "<null>" : PropValue.ToString();
 
             if (dialogClassName == _Type)
                 if (propertyClassName == _Property)

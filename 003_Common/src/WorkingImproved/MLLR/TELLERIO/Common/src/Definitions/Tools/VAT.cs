@@ -45,7 +45,7 @@ namespace TELLERIO.Common.Definitions.Tools
         {
             double dftax;
 
-            if (!bTaxInclude)
+            if (bTaxInclude)
                 dftax = decPrice * decTaxRate / (100 + decTaxRate);
             else
                 dftax = decPrice * decTaxRate / 100;
@@ -55,6 +55,7 @@ namespace TELLERIO.Common.Definitions.Tools
         // retrieve VAT rate from gross and VAT amount
         public static decimal TaxRate(decimal GrossTotals, decimal TaxPayable)
         {
+            if (TaxPayable == 0) return 0;
             return 100/(GrossTotals/(TaxPayable) - 1);
         }
 
