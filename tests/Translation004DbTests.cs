@@ -77,6 +77,9 @@ namespace Ralneno.Tests
             Assert.Equal(2, rsLanguages.db.com_GetListForLanguageAndType(German, type, ref items));
             rsLanguages.db.com_DeleteAllLines(German, type, form);
             Assert.Equal(0, rsLanguages.db.com_GetTextesForModule(German, type, form, 0, out list));
+
+            Assert.Equal("Pforte", rsLanguages.db.com_GetTextLine(German, type, form, 0, 3, "Pforte"));
+            Assert.Equal("Pforte", rsLanguages.db.com_GetTextLine(English, type, form, 0, 3, "?"));
         }
 
         [Fact]
@@ -99,6 +102,8 @@ namespace Ralneno.Tests
         [Fact]
         public void BalanceIsStartedUpdatedClosedAndLoaded()
         {
+            Assert.Empty(rsBaseAccounts.db.BalanceStart(9, 9, 0).BalanceDetails);
+
             var accounts = new BalanceAccounts();
             accounts.listAccounts[101] = new BalanceAccounts.AccountItem { m_iAccount = 101, m_Name = "Bar", m_Description = "Bargeld", m_FiscalAcc = "1000" };
             accounts.listAccounts[202] = new BalanceAccounts.AccountItem { m_iAccount = 202, m_Name = "Karte", m_Description = "EC", m_FiscalAcc = "1360" };

@@ -69,6 +69,11 @@ namespace Ralneno.Tests
             Assert.Equal(new DateTime(2027, 6, 30, 23, 59, 59), card.m_ValidThrough);
             Assert.False(card.NeedsISO3);
             Assert.Equal("5001051709876543214", card.PP60StringBankCard);
+
+            var shortTrack = new CreditCard(Track(";67285026123456789012=25120000000300000?"), false);
+            shortTrack.SetIso3(Encoding.ASCII.GetBytes("01250010517\u0003"), 0, 12);
+            Assert.Equal(new DateTime(2025, 12, 31, 23, 59, 59), shortTrack.m_ValidThrough);
+            Assert.Equal("", new CreditCard("").m_CardNumber);
         }
 
         [Fact]
@@ -77,6 +82,8 @@ namespace Ralneno.Tests
             Assert.Equal(CreditCard.enCreditCardType.Visa, CreditCardUtility.GetCardTypeFromNumber("4111111111111111"));
             Assert.Equal(CreditCard.enCreditCardType.Amex, CreditCardUtility.GetCardTypeFromNumber("378282246310005"));
             Assert.Equal(CreditCard.enCreditCardType.Unknown, CreditCardUtility.GetCardTypeFromNumber("1234"));
+            Assert.True(CreditCardUtility.IsValidNumber("67123456789012346"));
+            Assert.Equal(CreditCard.enCreditCardType.BankCard, CreditCardUtility.GetCardTypeFromNumber("59123456789012343"));
             foreach (var type in new[] { CreditCard.enCreditCardType.Visa, CreditCard.enCreditCardType.MasterCard, CreditCard.enCreditCardType.Amex, CreditCard.enCreditCardType.Discover })
                 Assert.True(CreditCardUtility.PassesLuhnTest(CreditCardUtility.GetCardTestNumber(type)));
             Assert.True(CreditCardUtility.IsValidNumber("4111111111111111"));
@@ -144,6 +151,10 @@ namespace Ralneno.Tests
             string sig = CryptoHelper.createDgciSaftSignature(priv, CryptoHelper.KeyFileKind.OpenSSL, "2024-01-02;x;");
             Assert.True(CryptoHelper.verifyDgciSaftSignature(pub, CryptoHelper.KeyFileKind.CsXmlString, "2024-01-02;x;", sig));
             Assert.False(CryptoHelper.verifyDgciSaftSignature(pub, CryptoHelper.KeyFileKind.CsXmlString, "2024-01-02;y;", sig));
+
+            string privXml = Path.GetTempFileName();
+            File.WriteAllText(privXml, key.ToXmlString(true));
+            Assert.Equal(sig, CryptoHelper.createDgciSaftSignature(privXml, CryptoHelper.KeyFileKind.CsXmlString, "2024-01-02;x;"));
 
             CryptoHelper.rsa = CryptoHelper.createRsaCryptoServiceProvider(priv, CryptoHelper.KeyFileKind.OpenSSL);
             var day = new DateTime(2024, 1, 2, 10, 11, 12);

@@ -116,7 +116,7 @@ namespace TELLERIO.Common.Translation
         {
             if (!Enum.IsDefined(typeof(enErrorCode), err))
             {
-                return GetError(enErrorCode.E_UNKNOWN);
+                return GetError(enErrorCode.E_UNKNOWN, ForceReload);
             }
             return GetError((enErrorCode)err, ForceReload);
         }

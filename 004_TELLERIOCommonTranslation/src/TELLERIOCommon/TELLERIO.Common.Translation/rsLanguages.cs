@@ -597,7 +597,7 @@ IsNullable = false)]
         //Return value in the right language, or default
         public string com_GetTextLine(int nLanguage, int nType, int nForm, int nSubform, int nLine, string Default)
         {
-            string sOut = Default;
+            string sOut = null;
 
             GlobalEntities dbe;
             List<TextTranslation> line;
@@ -847,6 +847,8 @@ IsNullable = false)]
                 return;
 
             var dbe = DatabaseHandler.GetConn();
+            bool bSaved = true;
+            var tr = dbe.Database.BeginTransaction();
 
             dbe.Database.ExecuteSqlCommand("DELETE FROM TextTranslation where TT_Type={0} and TT_Form={1}", list._Type, list._nForm);
 
@@ -878,9 +880,11 @@ IsNullable = false)]
                 catch (Exception e)
                 {
                     Log.WriteExc(Log.GetCurrentMethod(this), e);
+                    bSaved = false;
                 }
 
             }
+            if (bSaved) tr.Commit(); else tr.Rollback();
         }
 
         public void com_DeleteAllLines(int lang, int type, int form)

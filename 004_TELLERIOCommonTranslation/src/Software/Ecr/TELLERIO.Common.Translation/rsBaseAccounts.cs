@@ -36,7 +36,7 @@ namespace TELLERIO.Common.Translation
                 GlobalEntities conn = DatabaseHandler.GetConn();
                 List<BaseAccounts> at = (from bi in conn.BaseAccounts select bi).ToList<BaseAccounts>();
                 if (at == null || at.Count < 1)
-                    return null;
+                    return ret;
                 foreach (BaseAccounts bi in at)
                 {
                     ret.Add(bi);
@@ -294,7 +294,7 @@ namespace TELLERIO.Common.Translation
                 Log.WriteExc(Log.GetCurrentMethod(this), exc);
             }
 
-            return balNew;
+            return null;
         }
 
         public Balances BalanceLoad(int L_ID, int cashier, int StartMoney)
@@ -383,6 +383,7 @@ namespace TELLERIO.Common.Translation
             catch (Exception exc)
             {
                 Log.WriteExc(Log.GetCurrentMethod(this), exc);
+                return null;
             }
             return p;
         }

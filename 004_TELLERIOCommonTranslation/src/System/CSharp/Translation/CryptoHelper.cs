@@ -163,7 +163,7 @@ namespace TELLERIO.Common.Translation
         public static string createDgciSaftSignature(string input)
         {
             string signature = string.Empty;
-            byte[] InputHash = getSHA1Hash(input, Encoding.ASCII);
+            byte[] InputHash = getSHA1Hash(input, ENCODING);
             if (rsa == null)
             {
                 createRsaCryptoServiceProvider();
@@ -194,7 +194,7 @@ namespace TELLERIO.Common.Translation
         /// <param name="input">Der String in Ansi-Encodierung, der signiert werden soll.</param>
         public static string createDgciSaftSignature(string privateKeyFileName, KeyFileKind keyFileKind, string input)
         {
-            RSACryptoServiceProvider rsa = createRsaCryptoServiceProvider(privateKeyFileName, KeyFileKind.OpenSSL);
+            RSACryptoServiceProvider rsa = createRsaCryptoServiceProvider(privateKeyFileName, keyFileKind);
             string signature = createDgciSaftSignature(rsa, input);
             return signature;
         }

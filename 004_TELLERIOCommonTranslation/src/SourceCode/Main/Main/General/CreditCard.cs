@@ -44,7 +44,7 @@ namespace TELLERIO.Common.Translation
                     else
                         return "";
                 }
-                if (strISO2[1] == '2')
+                if (strISO2.Length > 1 && strISO2[1] == '2')
                 {
                     // Kund.Card hat keine FS
                     return strISO2.Substring(1, strISO2.Length - 2);
@@ -260,7 +260,7 @@ namespace TELLERIO.Common.Translation
             get
             {
                 DateTime Expires = DateTime.MinValue;
-                if (strISO3 != null && _UseIso2Only == false)
+                if (strISO3 != null && strISO3.Length >= 64 && _UseIso2Only == false)
                 {
                     // Nur für ISO3
                     int YYMM;

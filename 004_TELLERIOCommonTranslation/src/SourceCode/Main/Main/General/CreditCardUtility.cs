@@ -95,9 +95,13 @@ namespace TELLERIO.Common.Translation
             {
                 return CreditCard.enCreditCardType.JCB;
             }
-            else if (gc[CreditCard.enCreditCardType.Debit.ToString()].Success)
+            else if (gc[CreditCard.enCreditCardType.Maestro.ToString()].Success)
             {
-                return CreditCard.enCreditCardType.Debit;
+                return CreditCard.enCreditCardType.Maestro;
+            }
+            else if (gc[CreditCard.enCreditCardType.BankCard.ToString()].Success)
+            {
+                return CreditCard.enCreditCardType.BankCard;
             }
 
             return CreditCard.enCreditCardType.Unknown;
@@ -182,7 +186,8 @@ namespace TELLERIO.Common.Translation
 
             string cFieldID = cleanData.Substring(1, 8);
             cFieldID = cFieldID.TrimStart('0');
-            int FieldID = int.Parse(cFieldID);
+            if (!int.TryParse(cFieldID, out int FieldID))
+                return false;
             FieldID -= CCDigit * 10000;
             FieldID -= 3076;
             FieldID = (FieldID % 9) + 1;
