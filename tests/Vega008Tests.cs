@@ -106,12 +106,18 @@ namespace Ralneno.Tests
             Assert.True(Wait.For(() => live != null), "live");
             Assert.Equal(320, live.Width);
             liveStream.Stop();
+            live = null;
+            Assert.Equal(0, liveStream.Start(80));
+            Assert.True(Wait.For(() => live != null), "live again");
+            liveStream.Stop();
 
             VRCDiagnosticLive.DiagnosticEventArgs diag = null;
             var diagnostic = new VRCDiagnosticLive(vrc, (s, e) => diag = e, (s, e) => { });
             Assert.Equal(0, diagnostic.Start(1000));
             Assert.True(Wait.For(() => diag != null), "diag");
             Assert.Equal(1, (int)diag.DiagnosticInfo.DiaGlobal);
+            Assert.True(diag.DiagnosticInfo.DiagTemperature.enabled);
+            Assert.Equal("35 C", diag.DiagnosticInfo.DiagTemperature.descr);
             diagnostic.Stop();
 
             VRCLiveSemaphore.LiveSemaphoreEventArgs sem = null;
@@ -148,6 +154,13 @@ namespace Ralneno.Tests
             {
                 receiver.Stop();
             }
+
+            bool stopped = false;
+            VRCReceiverNET.dicCameras["127.0.0.9"] = new VRCReceiverNET.CameraClient("Kamera S", r => { }, () => stopped = true);
+            var strings = new VRCReceiverNET("127.0.0.1", 32101, 5000, VRCReceiverNET.ReceiverProtocol.STRING, Encoding.ASCII);
+            Assert.Equal(0, strings.Start());
+            strings.Stop();
+            Assert.True(Wait.For(() => stopped));
         }
     }
 }

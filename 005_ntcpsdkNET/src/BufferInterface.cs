@@ -164,7 +164,7 @@ namespace ntcpsdk.NET
 
             if ((BufferSizeUsed + 8 + ObjSize) > Buffer.Length)
             {
-                if (ObjSize < 4096)
+                if ((BufferSizeUsed + 8 + ObjSize) <= Buffer.Length + 4096)
                     Array.Resize(ref Buffer, Buffer.Length + 4096);
                 else
                     Array.Resize(ref Buffer, Buffer.Length + ObjSize + 1024);

@@ -152,6 +152,13 @@ namespace Ralneno.Stubs
                         break;
                     case 25230:
                         BufferInterface.Interpreter_SetInt32(ref frame, ref used, 1, 15300);
+                        byte[] temperature = null;
+                        int temperatureUsed = 0;
+                        BufferInterface.Interpreter_SetInt32(ref temperature, ref temperatureUsed, 1, 15313);
+                        BufferInterface.Interpreter_SetInt32(ref temperature, ref temperatureUsed, 0, 15315);
+                        BufferInterface.Interpreter_SetString(ref temperature, ref temperatureUsed, "35 C", 15314, Encoding.ASCII);
+                        Array.Resize(ref temperature, temperatureUsed);
+                        BufferInterface.Interpreter_SetBuffer(ref frame, ref used, temperature, 15301);
                         break;
                     case 40003:
                         byte[] sem = null;

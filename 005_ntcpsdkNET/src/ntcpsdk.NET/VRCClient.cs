@@ -63,6 +63,7 @@ namespace ntcpsdk.NET
         {
             int retValue = 0;
 
+            Close();
             vrc_client = WrapperNTCP.VrcClient.vrcClient_Open(local_ip, remote_ip, remote_port, connection_timeout_ms, channel, (run_keep_alive == true) ? 30000 : 0, ref retValue);
 
             if (vrc_client == IntPtr.Zero)

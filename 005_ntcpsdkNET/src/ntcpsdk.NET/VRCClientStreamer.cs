@@ -74,7 +74,9 @@ namespace ntcpsdk.NET
 
         public int Stop()
         {
-            return WrapperNTCP.VrcStreamer.NTCP_client_stream_stop(_vrc_client.ClientHandle, _stream_id);
+            int retValue = WrapperNTCP.VrcStreamer.NTCP_client_stream_stop(_vrc_client.ClientHandle, _stream_id);
+            _stream_id = -1;
+            return retValue;
         }
 
         public int GetStream(out byte[]StreamBuffer, bool getNewest)

@@ -90,6 +90,7 @@ namespace ntcpsdk.NET
             if (vrc_receiver != IntPtr.Zero)
             {
                 _stop_thread = true;
+                _receiver_thread.Join();
                 return WrapperNTCP.VrcReceiver.vrcReceiver_Close(ref vrc_receiver);
             }
 

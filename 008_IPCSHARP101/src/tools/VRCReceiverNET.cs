@@ -112,6 +112,8 @@ namespace Ralneno.Connect.Ralvinex
         {
             if(VRCReceiverStopped != null)
                 VRCReceiverStopped(this, e);
+            foreach (CameraClient camera in dicCameras.Values)
+                camera.RaiseReceiverStopped();
         }
       public class CameraClient
       {
@@ -122,6 +124,7 @@ namespace Ralneno.Connect.Ralvinex
 
          public CameraClient(string KameraName, delDecodedResult decodedEvent, delReceiverStopped VRCReceiverStoppedStopped)
          {
+            CameraName = KameraName;
             DecodedEvent += decodedEvent;
             VRCReceiverStopped += VRCReceiverStoppedStopped;
          }
@@ -221,7 +224,7 @@ namespace Ralneno.Connect.Ralvinex
             }
             catch
             {
-                sockClient.Shutdown(SocketShutdown.Both);
+                try { sockClient.Shutdown(SocketShutdown.Both); } catch (SocketException) { }
                 sockClient.Close();
             }
         }

@@ -45,6 +45,8 @@ namespace Ralneno.Connect.Ralvinex
 
         private int SendOutput(Codes.VrcCommandCode command, int output)
         {
+            if (ConnectionHandle == null)
+                return (int)NtcpError.NTCP_ERR_NO_CONNECTION_AVAILABLE;
             byte[] buffer = null;
             int used = 0;
             BufferInterface.Interpreter_SetInt32(ref buffer, ref used, output, (int)Codes.VrcDataCode.SC_DATA_CODE_DIGITAL_OUTPUT_SEL_NUMBER);

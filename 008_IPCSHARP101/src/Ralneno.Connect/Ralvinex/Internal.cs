@@ -70,6 +70,7 @@ namespace Ralneno.Connect.Ralvinex
 
                 diag.status = (VRC.statusDiagnosticEnum)status; 
                 diag.subStatus = (VRC.subStatusDiagnosticEnum)subStatus; 
+                diag.enabled = true;
             }
             else if (retVal == 8)
             {
