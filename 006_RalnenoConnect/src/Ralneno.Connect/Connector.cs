@@ -32,6 +32,8 @@ namespace Ralneno.Connect
 
     public void Open()
     {
+      if( factory != null )
+        factory.Abort();
       try
       {
         var binding = new NetTcpBinding( SecurityMode.None ) { MaxReceivedMessageSize = int.MaxValue };
@@ -70,6 +72,8 @@ namespace Ralneno.Connect
         Log.WriteExc( "Connector.Close", e );
         co.Abort();
       }
+      if( factory != null )
+        factory.Abort();
     }
 
     void Fault( string msg )

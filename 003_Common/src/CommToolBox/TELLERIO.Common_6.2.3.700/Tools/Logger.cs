@@ -42,7 +42,7 @@ namespace TELLERIO.Common.Tools
 
         public void _Log(object sender, enLogLevel ll, string Msg)
         {
-            _Log(new LogLineCsv(LogLineCsv.enCommands.LOG, ++_LineNumber, DateTime.Now, sender, ll, Msg));
+            _Log(new LogLineCsv(LogLineCsv.enCommands.LOG, System.Threading.Interlocked.Increment(ref _LineNumber), DateTime.Now, sender, ll, Msg));
         }
 
         public void _Log(LogLineCsv line)
