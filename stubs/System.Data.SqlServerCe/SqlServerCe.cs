@@ -35,6 +35,7 @@ namespace System.Data.SqlServerCe
 
         // no enlisting in an ambient transaction: each enlisted connection would hold SQLite's write lock against the others
         public override string ConnectionString { get => Inner.ConnectionString; set => Inner.ConnectionString = new SQLiteConnectionStringBuilder(value) { Enlist = false }.ToString(); }
+        public override void EnlistTransaction(System.Transactions.Transaction transaction) { }
         public override string Database => "";
         public override string DataSource => Inner.DataSource;
         public override string ServerVersion => "4.0";
