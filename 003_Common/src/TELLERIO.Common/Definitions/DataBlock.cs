@@ -259,8 +259,8 @@ namespace TELLERIO.Common.Definitions
 
             k = wLen;
             if (k >= (iPuffSize - 2) || k < 0) k = iPuffSize - 3;
-            wLen = (UInt16)k;
             if ((k + iHeaderSize) > (recBytes.GetLength(0))) k = recBytes.GetLength(0) - iHeaderSize;
+            wLen = (UInt16)k;
 
             cBuffer = new Byte[k];
             for (int i = 0; i < k; i++)
