@@ -31,7 +31,6 @@ namespace TELLERIO.Common.Definitions
                 Int32 i = Int32.Parse(time);
                 this.Hours = i / 100;
                 this.Minutes = i % 100 % 60;
-                this.Minutes = this.Minutes % 60;
             }
             catch 
             {
