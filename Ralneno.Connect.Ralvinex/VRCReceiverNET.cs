@@ -33,9 +33,9 @@ namespace Ralneno.Connect.Ralvinex
         //
         // CONSTRUCTOR
         //
-        public static VRCReceiverNET AddMe(string ip, string LocalIP, string KameraName, delDecodedResult decodedEvent, delReceiverStopped VRCReceiverStoppedStopped)
+        public static VRCReceiverNET AddMe(string ip, string LocalIP, string KameraName, delDecodedResult decodedEvent, delReceiverStopped receiverStopped)
         {
-            dicCameras[ip] = new CameraClient(KameraName, decodedEvent, VRCReceiverStoppedStopped);
+            dicCameras[ip] = new CameraClient(KameraName, decodedEvent, receiverStopped);
 
             if(_Instance == null)
             {
@@ -117,16 +117,16 @@ namespace Ralneno.Connect.Ralvinex
         }
       public class CameraClient
       {
-         public string CameraName = "Kaera 1";
+         public string CameraName = "Kamera 1";
          public event delDecodedResult DecodedEvent;
          public event delReceiverStopped VRCReceiverStopped;
 
 
-         public CameraClient(string KameraName, delDecodedResult decodedEvent, delReceiverStopped VRCReceiverStoppedStopped)
+         public CameraClient(string KameraName, delDecodedResult decodedEvent, delReceiverStopped receiverStopped)
          {
             CameraName = KameraName;
             DecodedEvent += decodedEvent;
-            VRCReceiverStopped += VRCReceiverStoppedStopped;
+            VRCReceiverStopped += receiverStopped;
          }
          public void RaiseDecodedEvent(VRCReceiverNET.DecodedEventArgs.DecodedResults res)
          {
@@ -210,7 +210,7 @@ namespace Ralneno.Connect.Ralvinex
                         break;
                     if (count > 0 )
                     {
-                        DecodedEventArgs decArgs = new DecodedEventArgs(new VRCReceiver.ReceivedEventArgs(lpBuffer, count).ReceivedRuffer, Protocol, Encoding);
+                        DecodedEventArgs decArgs = new DecodedEventArgs(new VRCReceiver.ReceivedEventArgs(lpBuffer, count).ReceivedBuffer, Protocol, Encoding);
 
                         VRCReceiverNET.dicCameras[ip].RaiseDecodedEvent(decArgs.StandardResult);
 
@@ -246,7 +246,7 @@ namespace Ralneno.Connect.Ralvinex
 	
         private void ReceivedEvent(object sender, VRCReceiver.ReceivedEventArgs e)
         {
-            this.OnDecodedEvent(new DecodedEventArgs(e.ReceivedRuffer, this.Protocol, this.Encoding));
+            this.OnDecodedEvent(new DecodedEventArgs(e.ReceivedBuffer, this.Protocol, this.Encoding));
         }
 	
         //
@@ -283,7 +283,7 @@ namespace Ralneno.Connect.Ralvinex
                 get { return _standardResult; }
             }
 		
-            public DecodedEventArgs(byte[] ReceivedRuffer, ReceiverProtocol protocol, Encoding encoding)
+            public DecodedEventArgs(byte[] ReceivedBuffer, ReceiverProtocol protocol, Encoding encoding)
             {
                 this._protocol = protocol;
                 this._encoding = encoding;
@@ -292,10 +292,10 @@ namespace Ralneno.Connect.Ralvinex
 			
                 if (_protocol == ReceiverProtocol.STRING)
                 {
-                    this._stringResult = _encoding.GetString(ReceivedRuffer);
+                    this._stringResult = _encoding.GetString(ReceivedBuffer);
                 }
                 else
-                    this._standardResult = new DecodedResults(ReceivedRuffer, _encoding);
+                    this._standardResult = new DecodedResults(ReceivedBuffer, _encoding);
             }
             public class DecodedResults
             {
@@ -396,7 +396,7 @@ namespace Ralneno.Connect.Ralvinex
                     get { return _ImageCOL; }
                 }
 			
-                public DecodedResults(byte[] ReceivedRuffer, Encoding encoding)
+                public DecodedResults(byte[] ReceivedBuffer, Encoding encoding)
                 {
                     int val = 0;
 
@@ -404,190 +404,190 @@ namespace Ralneno.Connect.Ralvinex
                     byte[] metaData = null;
 
                     // images data acquisizione
-                    if (BufferInterface.Interpreter_GetBuffer(out metaData, 14020, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetBuffer(out metaData, 14020, ReceivedBuffer) == 0)
                         _JpegBW = metaData;
 
-                    if (BufferInterface.Interpreter_GetBuffer(out metaData, 14021, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetBuffer(out metaData, 14021, ReceivedBuffer) == 0)
                         _JpegCOL = metaData;
 
                     // string data acquisizione
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14000, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14000, ReceivedBuffer, encoding) == 0)
                         Date = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14001, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14001, ReceivedBuffer, encoding) == 0)
                         Time = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14002, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14002, ReceivedBuffer, encoding) == 0)
                         NetBiosName = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14003, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14003, ReceivedBuffer, encoding) == 0)
                         Plate = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14004, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14004, ReceivedBuffer, encoding) == 0)
                         PlateString = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14005, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14005, ReceivedBuffer, encoding) == 0)
                         PlateCountry = valStr;
 				
-			        if (BufferInterface.Interpreter_GetString(out valStr, 14026, ReceivedRuffer, encoding) == 0)
+			        if (BufferInterface.Interpreter_GetString(out valStr, 14026, ReceivedBuffer, encoding) == 0)
                         PlateSTD = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14027, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14027, ReceivedBuffer, encoding) == 0)
                         PlateTRL = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14028, ReceivedRuffer, encoding) == 0)				
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14028, ReceivedBuffer, encoding) == 0)				
                         PlateADR = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14007, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14007, ReceivedBuffer, encoding) == 0)
                         ImageName = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14008, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14008, ReceivedBuffer, encoding) == 0)
                         ImagePath = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14016, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14016, ReceivedBuffer, encoding) == 0)
                         ClassString = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14018, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14018, ReceivedBuffer, encoding) == 0)
                         Direction = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14019, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14019, ReceivedBuffer, encoding) == 0)
                         NetTriggerID = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14023, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14023, ReceivedBuffer, encoding) == 0)
                         PlateDescA = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14024, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14024, ReceivedBuffer, encoding) == 0)
                         PlateDescB = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14025, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14025, ReceivedBuffer, encoding) == 0)
                         AcquisitionMode = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 12518, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 12518, ReceivedBuffer, encoding) == 0)
                         CameraSignature = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14032, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14032, ReceivedBuffer, encoding) == 0)
                         VehicleType = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14035, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14035, ReceivedBuffer, encoding) == 0)
                         DiagnosticDate = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14036, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14036, ReceivedBuffer, encoding) == 0)
                         DiagnosticTime = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14037, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14037, ReceivedBuffer, encoding) == 0)
                         DiagnosticStatus = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14038, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14038, ReceivedBuffer, encoding) == 0)
                         DiagnosticString = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14073, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14073, ReceivedBuffer, encoding) == 0)
                         PlateHash = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14061, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14061, ReceivedBuffer, encoding) == 0)
                         IDEvent = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14039, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14039, ReceivedBuffer, encoding) == 0)
                         SiteAddress = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14097, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14097, ReceivedBuffer, encoding) == 0)
                         OcrScoreChar = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14098, ReceivedRuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, 14098, ReceivedBuffer, encoding) == 0)
                         Pos = valStr;
 
                     // int data acquisizione
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14006, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14006, ReceivedBuffer) == 0)
                         NRead = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14022, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14022, ReceivedBuffer) == 0)
                         OCRScore = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14113, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14113, ReceivedBuffer) == 0)
                         CharHeight = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14114, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14114, ReceivedBuffer) == 0)
                         CharWidth = val;
 				
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14009, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14009, ReceivedBuffer) == 0)
                         TransitID = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14010, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14010, ReceivedBuffer) == 0)
                         PlateMinX = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14011, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14011, ReceivedBuffer) == 0)
                         PlateMinY = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14012, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14012, ReceivedBuffer) == 0)
                         PlateMaxX = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14013, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14013, ReceivedBuffer) == 0)
                         PlateMaxY = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14115, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14115, ReceivedBuffer) == 0)
                         OrigPlateMinX = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14116, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14116, ReceivedBuffer) == 0)
                         OrigPlateMinY = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14117, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14117, ReceivedBuffer) == 0)
                         OrigPlateMaxX = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14118, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14118, ReceivedBuffer) == 0)
                         OrigPlateMaxY = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14014, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14014, ReceivedBuffer) == 0)
                         Speed = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14015, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14015, ReceivedBuffer) == 0)
                         Class = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14017, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14017, ReceivedBuffer) == 0)
                         SerialNumber = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14029, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14029, ReceivedBuffer) == 0)
                         ShutterMs = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14030, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14030, ReceivedBuffer) == 0)
                         Gain = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14031, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14031, ReceivedBuffer) == 0)
                         StroboMs = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14057, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14057, ReceivedBuffer) == 0)
                         TiltAngle = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14058, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14058, ReceivedBuffer) == 0)
                         RollAngle = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14059, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14059, ReceivedBuffer) == 0)
                         IDChanged = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14060, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14060, ReceivedBuffer) == 0)
                         IDDelayLastChangeMs = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedBuffer) == 0)
                         ID0Status = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedBuffer) == 0)
                         ID1Status = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedBuffer) == 0)
                         ID2Status = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedBuffer) == 0)
                         ID3Status = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14074, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14074, ReceivedBuffer) == 0)
                         ID0LogicDeltaMs = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14075, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14075, ReceivedBuffer) == 0)
                         ID1LogicDeltaMs = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14076, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14076, ReceivedBuffer) == 0)
                         ID2LogicDeltaMs = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14077, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14077, ReceivedBuffer) == 0)
                         ID3LogicDeltaMs = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14068, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14068, ReceivedBuffer) == 0)
                         Year = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14067, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14067, ReceivedBuffer) == 0)
                         Month = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14066, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14066, ReceivedBuffer) == 0)
                         Day = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14069, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14069, ReceivedBuffer) == 0)
                         Hours = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14070, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14070, ReceivedBuffer) == 0)
                         Minutes = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14071, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14071, ReceivedBuffer) == 0)
                         Seconds = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14072, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14072, ReceivedBuffer) == 0)
                         MilliSeconds = val;
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14086, ReceivedRuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, 14086, ReceivedBuffer) == 0)
                         laneId = val;
                 }
 

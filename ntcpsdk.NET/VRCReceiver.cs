@@ -20,22 +20,22 @@ namespace ntcpsdk.NET
         private event ReceivedEventHandler ReceivedEvent;
         public class ReceivedEventArgs : EventArgs
         {
-            private Byte[] _ReceivedRuffer;
-            public Byte[] ReceivedRuffer
+            private Byte[] _ReceivedBuffer;
+            public Byte[] ReceivedBuffer
             {
-                get { return this._ReceivedRuffer; }
+                get { return this._ReceivedBuffer; }
             }
 
-            public ReceivedEventArgs(Byte[] ReceivedRuffer)
+            public ReceivedEventArgs(Byte[] ReceivedBuffer)
             {
-                this._ReceivedRuffer = ReceivedRuffer;
+                this._ReceivedBuffer = ReceivedBuffer;
             }
 
-            public ReceivedEventArgs(Byte[] ReceivedRuffer, int lenght)
+            public ReceivedEventArgs(Byte[] ReceivedBuffer, int lenght)
             {
                 Byte[] tmpBuffer = new Byte[lenght];
-                Array.Copy(ReceivedRuffer, tmpBuffer, lenght);
-                this._ReceivedRuffer = tmpBuffer;
+                Array.Copy(ReceivedBuffer, tmpBuffer, lenght);
+                this._ReceivedBuffer = tmpBuffer;
             }
         }
         protected virtual void OnReceivedEvent(ReceivedEventArgs e)
