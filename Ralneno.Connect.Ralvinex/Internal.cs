@@ -50,19 +50,19 @@ namespace Ralneno.Connect.Ralvinex
             retVal= Net.BufferInterface.Interpreter_GetBuffer(out subBuffer, code, RxData); 
             if (retVal == 0)
             {
-                retVal = Net.BufferInterface.Interpreter_GetInt32(out status, 15313, subBuffer); 
+                retVal = Net.BufferInterface.Interpreter_GetInt32(out status, (int)Net.Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_COMP_STATUS, subBuffer); 
                 if (retVal != 0)
                 {
                     return retVal; 
                 }
 
-                retVal = Net.BufferInterface.Interpreter_GetInt32(out subStatus, 15315, subBuffer); 
+                retVal = Net.BufferInterface.Interpreter_GetInt32(out subStatus, (int)Net.Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_COMP_SUB_STATUS, subBuffer); 
                 if (retVal != 0)
                 {
                     return retVal; 
                 }
 
-                retVal = Net.BufferInterface.Interpreter_GetString(out diag.descr, 15314, subBuffer, System.Text.Encoding.ASCII); 
+                retVal = Net.BufferInterface.Interpreter_GetString(out diag.descr, (int)Net.Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_DESCR, subBuffer, System.Text.Encoding.ASCII); 
                 if (retVal != 0)
                 {
                     return retVal;  
@@ -72,7 +72,7 @@ namespace Ralneno.Connect.Ralvinex
                 diag.subStatus = (VRC.subStatusDiagnosticEnum)subStatus; 
                 diag.enabled = true;
             }
-            else if (retVal == 8)
+            else if (retVal == (int)Net.Base.NtcpError.NTCP_ERR_PARAMETER_CODE_NOT_FOUND)
             {
                 retVal = 0;
             }
