@@ -45,41 +45,41 @@ namespace Ralneno.Connect.Ralvinex
                 int val = 0;
                 _diagnosticInfo = new C_GetDiagnostic();
 
-                status = BufferInterface.Interpreter_GetInt32(out val, 15300, streamBuffer);
+                status = BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_GLOBAL, streamBuffer);
                 if (status != 0) return;
                 _diagnosticInfo.DiaGlobal = (statusDiagnosticEnum)val;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagTemperature, streamBuffer, 15301);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagTemperature, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_TEMPERATURE);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagHumidity, streamBuffer, 15302);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagHumidity, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_HUMIDITY);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagSecureDigital, streamBuffer, 15303);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagSecureDigital, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_SECURE_DIGITAL);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagCurrMamp, streamBuffer, 15304);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagCurrMamp, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_CURRENT_MAMP);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagInclinometer, streamBuffer, 15305);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagInclinometer, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_INCLINOMETER);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagMemoryStatus, streamBuffer, 15306);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagMemoryStatus, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_MEMORY);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagProcessStatus, streamBuffer, 15307);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagProcessStatus, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_PROCESS);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagTimeSyncro, streamBuffer, 15308);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagTimeSyncro, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_TIMESYNCRO);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagCameraOCR, streamBuffer, 15309);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagCameraOCR, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_CAMERA_OCR);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagCameraCTX, streamBuffer, 15311);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagCameraCTX, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_CAMERA_CTX);
                 if (status != 0) return;
 
-                status = diagSubBuffer(ref _diagnosticInfo.DiagPlateRead, streamBuffer, 15312);
+                status = diagSubBuffer(ref _diagnosticInfo.DiagPlateRead, streamBuffer, (int)Codes.VrcDataCode.SC_DATA_CODE_DIAGNOSTIC_PLATEREADER);
                 return;
             }
         }
@@ -90,7 +90,7 @@ namespace Ralneno.Connect.Ralvinex
             this.DiagnosticEvent += DiagnosticEvent;
             this.DiagnosticStopped += DiagnosticStopped;
 
-            _vrc_streamer = new VRCClientStreamer(_vrc_client.ConnectionHandle, 25228, 25229, 25230, 0);
+            _vrc_streamer = new VRCClientStreamer(_vrc_client.ConnectionHandle, (int)Codes.VrcCommandCode.SC_CMD_DIAGNOSTIC_START, (int)Codes.VrcCommandCode.SC_CMD_DIAGNOSTIC_STOP, (int)Codes.VrcCommandCode.SC_CMD_DIAGNOSTIC_DATA, 0);
         }
 
         public int Start(int TimeoutMs)
@@ -103,7 +103,7 @@ namespace Ralneno.Connect.Ralvinex
 
             if (TimeoutMs < 0) return 5;
 
-            status = BufferInterface.Interpreter_SetInt32(ref buffer, ref index, TimeoutMs, 13245);
+            status = BufferInterface.Interpreter_SetInt32(ref buffer, ref index, TimeoutMs, (int)Codes.VrcDataCode.SC_DATA_CODE_TIMEOUT);
             if (status != 0) return status;
 
             status = _vrc_streamer.Start(buffer, index, 0, out command_status);

@@ -50,9 +50,9 @@ namespace Ralneno.Connect.Ralvinex
                 DateTime timestamp = DateTime.Now;
                 Bitmap image = null;
 
-                if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, 2001, streamBuffer) == 0)
+                if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, (int)Codes.VrcDataCode.SC_DATA_CODE_IMAGE_TIME, streamBuffer) == 0)
                     _timestamp = timestamp;
-                if (ntcpsdk.NET.BufferInterface.Interpreter_GetImage(out image, 2000, streamBuffer) == 0)
+                if (ntcpsdk.NET.BufferInterface.Interpreter_GetImage(out image, (int)Codes.VrcDataCode.SC_DATA_CODE_IMAGE, streamBuffer) == 0)
                     _image = image;
             }
         }
@@ -64,7 +64,7 @@ namespace Ralneno.Connect.Ralvinex
             this.LiveEvent += LiveEvent;
             this.LiveStopped += LiveStopped;
 
-            _vrc_streamer = new VRCClientStreamer(_vrc_client.ConnectionHandle, 25120, 25131, 25145, channel);
+            _vrc_streamer = new VRCClientStreamer(_vrc_client.ConnectionHandle, (int)Codes.VrcCommandCode.SC_CMD_LIVE_VIDEO_START, (int)Codes.VrcCommandCode.SC_CMD_LIVE_VIDEO_STOP, (int)Codes.VrcCommandCode.SC_CMD_GET_STREAM, channel);
         }
 
         public int Start(int JpegQuality)
@@ -81,7 +81,7 @@ namespace Ralneno.Connect.Ralvinex
 
             if (JpegQuality >= 5 && JpegQuality <= 100)
             {
-                status = BufferInterface.Interpreter_SetInt32(ref buffer, ref index, JpegQuality, 10015);
+                status = BufferInterface.Interpreter_SetInt32(ref buffer, ref index, JpegQuality, (int)Codes.VrcDataCode.SC_DATA_CODE_JPEG_QUALITY);
                 if (status != 0) return status;
             }
 
@@ -93,7 +93,7 @@ namespace Ralneno.Connect.Ralvinex
 
                 if (!ntcpsdk.NET.Utils.StructParser.GetBytesFromStruct(out image_size, new Internal.Type_Image_Size() { width = LiveWidth, height = LiveHeight })) return 4;
 
-                status = BufferInterface.Interpreter_SetBuffer(ref buffer, ref index, image_size, 10069);
+                status = BufferInterface.Interpreter_SetBuffer(ref buffer, ref index, image_size, (int)Codes.VrcDataCode.SC_DATA_CODE_POINT);
                 if (status != 0) return status;
             }
 

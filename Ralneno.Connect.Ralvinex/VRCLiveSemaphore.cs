@@ -156,7 +156,7 @@ namespace Ralneno.Connect.Ralvinex
                     if (ntcpsdk.NET.BufferInterface.Interpreter_GetInt32(out redStatus, 12529, rightSemBuffer) == 0)
                         _semaphoreRedStatus = redStatus;
 
-                    if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, 12026, rightSemBuffer) == 0)
+                    if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, (int)Codes.VrcDataCode.SC_DATA_CODE_TIME, rightSemBuffer) == 0)
                         _semaphoreTimestamp = timestamp;
                 }
 
@@ -180,7 +180,7 @@ namespace Ralneno.Connect.Ralvinex
                     if (ntcpsdk.NET.BufferInterface.Interpreter_GetInt32(out redStatus, 12529, leftSemBuffer) == 0)
                         _semaphoreRedStatus2 = redStatus;
 
-                    if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, 12026, leftSemBuffer) == 0)
+                    if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, (int)Codes.VrcDataCode.SC_DATA_CODE_TIME, leftSemBuffer) == 0)
                         _semaphoreTimestamp2 = timestamp;
                 }
             }

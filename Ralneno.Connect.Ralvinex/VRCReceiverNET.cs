@@ -404,83 +404,83 @@ namespace Ralneno.Connect.Ralvinex
                     byte[] metaData = null;
 
                     // images data acquisizione
-                    if (BufferInterface.Interpreter_GetBuffer(out metaData, 14020, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetBuffer(out metaData, (int)Codes.VrcDataCode.TCP_MSG_TAG_IMAGE_BW_CODE, ReceivedBuffer) == 0)
                         _JpegBW = metaData;
 
-                    if (BufferInterface.Interpreter_GetBuffer(out metaData, 14021, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetBuffer(out metaData, (int)Codes.VrcDataCode.TCP_MSG_TAG_IMAGE_COL_CODE, ReceivedBuffer) == 0)
                         _JpegCOL = metaData;
 
                     // string data acquisizione
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14000, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_DATE_CODE, ReceivedBuffer, encoding) == 0)
                         Date = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14001, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_TIME_CODE, ReceivedBuffer, encoding) == 0)
                         Time = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14002, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_NETBIOSNAME_CODE, ReceivedBuffer, encoding) == 0)
                         NetBiosName = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14003, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_CODE, ReceivedBuffer, encoding) == 0)
                         Plate = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14004, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_STRING_CODE, ReceivedBuffer, encoding) == 0)
                         PlateString = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14005, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_COUNTRY_CODE, ReceivedBuffer, encoding) == 0)
                         PlateCountry = valStr;
 				
-			        if (BufferInterface.Interpreter_GetString(out valStr, 14026, ReceivedBuffer, encoding) == 0)
+			        if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_STD_CODE, ReceivedBuffer, encoding) == 0)
                         PlateSTD = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14027, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_TRL_CODE, ReceivedBuffer, encoding) == 0)
                         PlateTRL = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14028, ReceivedBuffer, encoding) == 0)				
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_ADR_CODE, ReceivedBuffer, encoding) == 0)				
                         PlateADR = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14007, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_IMAGENAME_CODE, ReceivedBuffer, encoding) == 0)
                         ImageName = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14008, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_IMAGEPATH_CODE, ReceivedBuffer, encoding) == 0)
                         ImagePath = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14016, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_CLASS_STRING_CODE, ReceivedBuffer, encoding) == 0)
                         ClassString = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14018, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_DIRECTION_CODE, ReceivedBuffer, encoding) == 0)
                         Direction = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14019, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_NET_TRIG_ID_CODE, ReceivedBuffer, encoding) == 0)
                         NetTriggerID = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14023, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_DESC_A_CODE, ReceivedBuffer, encoding) == 0)
                         PlateDescA = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14024, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_DESC_B_CODE, ReceivedBuffer, encoding) == 0)
                         PlateDescB = valStr;
 				
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14025, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_ACQUISITION_MODE_CODE, ReceivedBuffer, encoding) == 0)
                         AcquisitionMode = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 12518, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.SC_DATA_CODE_CAMERA_SIGNATURE, ReceivedBuffer, encoding) == 0)
                         CameraSignature = valStr;
 
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14032, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_VEHICLE_TYPE_CODE, ReceivedBuffer, encoding) == 0)
                         VehicleType = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14035, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_DIAGNOSTIC_START_DATE, ReceivedBuffer, encoding) == 0)
                         DiagnosticDate = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14036, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_DIAGNOSTIC_START_TIME, ReceivedBuffer, encoding) == 0)
                         DiagnosticTime = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14037, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_DIAGNOSTIC_STATUS, ReceivedBuffer, encoding) == 0)
                         DiagnosticStatus = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14038, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_DIAGNOSTIC_STRING, ReceivedBuffer, encoding) == 0)
                         DiagnosticString = valStr;
 
                     if (BufferInterface.Interpreter_GetString(out valStr, 14073, ReceivedBuffer, encoding) == 0)
                         PlateHash = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14061, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_CHECK_ID_EVENT, ReceivedBuffer, encoding) == 0)
                         IDEvent = valStr;
-                    if (BufferInterface.Interpreter_GetString(out valStr, 14039, ReceivedBuffer, encoding) == 0)
+                    if (BufferInterface.Interpreter_GetString(out valStr, (int)Codes.VrcDataCode.TCP_MSG_TAG_SITE_ADDRESS, ReceivedBuffer, encoding) == 0)
                         SiteAddress = valStr;
 
                     if (BufferInterface.Interpreter_GetString(out valStr, 14097, ReceivedBuffer, encoding) == 0)
@@ -490,10 +490,10 @@ namespace Ralneno.Connect.Ralvinex
                         Pos = valStr;
 
                     // int data acquisizione
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14006, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_NUM_READ_CODE, ReceivedBuffer) == 0)
                         NRead = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14022, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_OCRSCORE_CODE, ReceivedBuffer) == 0)
                         OCRScore = val;
 
                     if (BufferInterface.Interpreter_GetInt32(out val, 14113, ReceivedBuffer) == 0)
@@ -502,19 +502,19 @@ namespace Ralneno.Connect.Ralvinex
                     if (BufferInterface.Interpreter_GetInt32(out val, 14114, ReceivedBuffer) == 0)
                         CharWidth = val;
 				
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14009, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_TRANSIT_ID_CODE, ReceivedBuffer) == 0)
                         TransitID = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14010, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_MIN_X_CODE, ReceivedBuffer) == 0)
                         PlateMinX = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14011, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_MIN_Y_CODE, ReceivedBuffer) == 0)
                         PlateMinY = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14012, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_MAX_X_CODE, ReceivedBuffer) == 0)
                         PlateMaxX = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14013, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_PLATE_MAX_Y_CODE, ReceivedBuffer) == 0)
                         PlateMaxY = val;
 
                     if (BufferInterface.Interpreter_GetInt32(out val, 14115, ReceivedBuffer) == 0)
@@ -526,34 +526,34 @@ namespace Ralneno.Connect.Ralvinex
                     if (BufferInterface.Interpreter_GetInt32(out val, 14118, ReceivedBuffer) == 0)
                         OrigPlateMaxY = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14014, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_SPEED_CODE, ReceivedBuffer) == 0)
                         Speed = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14015, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_CLASS_CODE, ReceivedBuffer) == 0)
                         Class = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14017, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_BOARD_SN_CODE, ReceivedBuffer) == 0)
                         SerialNumber = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14029, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_SHUTTER_CODE, ReceivedBuffer) == 0)
                         ShutterMs = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14030, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_GAIN_CODE, ReceivedBuffer) == 0)
                         Gain = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14031, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_STROBO_CODE, ReceivedBuffer) == 0)
                         StroboMs = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14057, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_CAMERA_TILT_ANGLE, ReceivedBuffer) == 0)
                         TiltAngle = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14058, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_CAMERA_ROLL_ANGLE, ReceivedBuffer) == 0)
                         RollAngle = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14059, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_CHECK_ID_INDEX, ReceivedBuffer) == 0)
                         IDChanged = val;
 
-                    if (BufferInterface.Interpreter_GetInt32(out val, 14060, ReceivedBuffer) == 0)
+                    if (BufferInterface.Interpreter_GetInt32(out val, (int)Codes.VrcDataCode.TCP_MSG_TAG_CHECK_ID_DELAY_LAST_CHANGE, ReceivedBuffer) == 0)
                         IDDelayLastChangeMs = val;
 
                     if (BufferInterface.Interpreter_GetInt32(out val, 14062, ReceivedBuffer) == 0)

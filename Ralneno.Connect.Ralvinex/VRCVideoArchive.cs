@@ -91,9 +91,9 @@ namespace Ralneno.Connect.Ralvinex
                 DateTime timestamp = DateTime.Now;
                 byte[] frame = null;
 
-                if (ntcpsdk.NET.BufferInterface.Interpreter_GetImageBuffer(out frame, out _width, out _height, 2000, streamBuffer) == 0)
+                if (ntcpsdk.NET.BufferInterface.Interpreter_GetImageBuffer(out frame, out _width, out _height, (int)Codes.VrcDataCode.SC_DATA_CODE_IMAGE, streamBuffer) == 0)
                     _frame = frame;
-                if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, 2001, streamBuffer) == 0)
+                if (ntcpsdk.NET.BufferInterface.Interpreter_GetDateTime(out timestamp, (int)Codes.VrcDataCode.SC_DATA_CODE_IMAGE_TIME, streamBuffer) == 0)
                     _timestamp = timestamp;
                 if (ntcpsdk.NET.BufferInterface.Interpreter_GetInt32(out frametype, 2003, streamBuffer) == 0)
                     _frametype = (VideoFrameType)frametype;
