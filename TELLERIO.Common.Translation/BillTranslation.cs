@@ -16,33 +16,33 @@ namespace TELLERIO.Common.Translation
         public string m_DisplayCustom { get {
                 if (listTranslation.ContainsKey(ListLanguages._nSelectedLanguage)) return listTranslation[ListLanguages._nSelectedLanguage].m_strCustomDisplay;
                 else {
-                    if (!listTranslation.ContainsKey(1032)) listTranslation[1032] = new Translated(m_ErrorCode.ToString(), "");
-                    return listTranslation[1032].m_strCustomDisplay;
+                    if (!listTranslation.ContainsKey((int)LanguageID._Origin)) listTranslation[(int)LanguageID._Origin] = new Translated(m_ErrorCode.ToString(), "");
+                    return listTranslation[(int)LanguageID._Origin].m_strCustomDisplay;
                 }    
             } set { 
-                if(!listTranslation.ContainsKey(1032)) {
-                    listTranslation[1032] = new Translated(value, "");
+                if(!listTranslation.ContainsKey((int)LanguageID._Origin)) {
+                    listTranslation[(int)LanguageID._Origin] = new Translated(value, "");
                 }    
 
                 /// Only exchange the string for display
-                listTranslation[1032].m_strCustomDisplay = value;
+                listTranslation[(int)LanguageID._Origin].m_strCustomDisplay = value;
             } }
-        public string m_DisplayCustomOrg { get { return listTranslation[1032].m_strCustomDisplay; } }
+        public string m_DisplayCustomOrg { get { return listTranslation[(int)LanguageID._Origin].m_strCustomDisplay; } }
         public string m_Descr { get { 
                 if (listTranslation.ContainsKey(ListLanguages._nSelectedLanguage)) return listTranslation[ListLanguages._nSelectedLanguage].m_strDescription;
                 else
                 {
-                    if (!listTranslation.ContainsKey(1032)) listTranslation[1032] = new Translated(m_ErrorCode.ToString(), "");
-                    return listTranslation[1032].m_strDescription;
+                    if (!listTranslation.ContainsKey((int)LanguageID._Origin)) listTranslation[(int)LanguageID._Origin] = new Translated(m_ErrorCode.ToString(), "");
+                    return listTranslation[(int)LanguageID._Origin].m_strDescription;
                 }
             } set {
-                if (!listTranslation.ContainsKey(1032)) {
-                    listTranslation[1032] = new Translated(m_ErrorCode.ToString(), value);
+                if (!listTranslation.ContainsKey((int)LanguageID._Origin)) {
+                    listTranslation[(int)LanguageID._Origin] = new Translated(m_ErrorCode.ToString(), value);
                 }
                 /// Only exchange the string for display
-                listTranslation[1032].m_strDescription = value;
+                listTranslation[(int)LanguageID._Origin].m_strDescription = value;
             } }
-        public string m_DescrOrg { get { return listTranslation[1032].m_strDescription; } }
+        public string m_DescrOrg { get { return listTranslation[(int)LanguageID._Origin].m_strDescription; } }
         public Definitions.Enums.HWTypes m_Vdev = Definitions.Enums.HWTypes.VDEV_BEST;
         public Definitions.Enums.HWDrivers m_Drv = Definitions.Enums.HWDrivers.HWD_NONE;
         public string m_strTextFromDriver;

@@ -110,7 +110,7 @@ namespace TELLERIO.Common.Translation
         {
             get
             {
-                switch (m_CreditCardTypeType)
+                switch (m_CreditCardType)
                 {
                     case enCreditCardType.Debit:
                     case enCreditCardType.Maestro:
@@ -130,7 +130,7 @@ namespace TELLERIO.Common.Translation
         {
             get
             {
-                switch (m_CreditCardTypeType)
+                switch (m_CreditCardType)
                 {
                     case enCreditCardType.Maestro:
                     case enCreditCardType.BankCard:
@@ -146,7 +146,7 @@ namespace TELLERIO.Common.Translation
         {
             get
             {
-                switch (m_CreditCardTypeType)
+                switch (m_CreditCardType)
                 {
                     case enCreditCardType.Debit:
                     case enCreditCardType.Maestro:
@@ -160,7 +160,7 @@ namespace TELLERIO.Common.Translation
             }
         }
 
-        public enCreditCardType m_CreditCardTypeType
+        public enCreditCardType m_CreditCardType
         {
             get
             {
@@ -282,7 +282,7 @@ namespace TELLERIO.Common.Translation
                 }
                 else if (strISO2 != null)
                 {
-                    if (m_CreditCardTypeType == enCreditCardType.CustomerCard)
+                    if (m_CreditCardType == enCreditCardType.CustomerCard)
                     {
                         return DateTime.Now + new TimeSpan(1, 0, 0, 0);
                     }
@@ -364,7 +364,7 @@ namespace TELLERIO.Common.Translation
 
             _UseIso2Only = true;
             if (ErrorCode != ErrorTable.enErrorCode.E0000_OK) return;
-            switch (m_CreditCardTypeType)
+            switch (m_CreditCardType)
             {
                 case CreditCard.enCreditCardType.Debit:
                 case CreditCard.enCreditCardType.Maestro:

@@ -31,7 +31,7 @@ namespace TELLERIO.Common.Translation
             }
             catch (Exception exp)
             {
-                Log.WriteExc("CheckDatabase.GetConnection", exp);
+                Log.WriteExc("DatabaseHandler.GetConn", exp);
                 return conn;
             }
             return conn;

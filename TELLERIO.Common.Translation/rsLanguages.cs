@@ -337,7 +337,7 @@ IsNullable = false)]
             }
             bNew = true;
 
-            int nBL_ID = 1032;
+            int nBL_ID = (int)LanguageID._Origin;
 
             try
             {
@@ -772,7 +772,7 @@ IsNullable = false)]
 
                 if (bNoDefault)
                 {
-                    if (tl.Language == 1032)
+                    if (tl.Language == (int)LanguageID._Origin)
                         continue;
                 }
 

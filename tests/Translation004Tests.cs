@@ -32,7 +32,7 @@ namespace Ralneno.Tests
             Assert.Equal(ErrorTable.enErrorCode.E0000_OK, card.ErrorCode);
             Assert.Equal(iso2, card.m_strISO2);
             Assert.Equal("67285026123456789012", card.m_CardNumber);
-            Assert.Equal(CreditCard.enCreditCardType.Maestro, card.m_CreditCardTypeType);
+            Assert.Equal(CreditCard.enCreditCardType.Maestro, card.m_CreditCardType);
             Assert.True(card.NeedsISO3);
             Assert.Equal("55190000", card.BankCode);
             Assert.Equal("1234567890", card.AccountNr);
