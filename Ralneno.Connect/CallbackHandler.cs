@@ -12,7 +12,7 @@ namespace Ralneno.Connect
     {
       try
       {
-        Log.Write( "OnOpenBarrier", TELLERIO.Common.Definitions.Enums.enLogLevel.Debug, string.Format( "Bereinigen Fortschritt {0} %", NameCamera ));
+        Log.Write( "OnOpenBarrier", TELLERIO.Common.Definitions.Enums.enLogLevel.Debug, NameCamera );
         ClientAPI.Instance.FireOnOpenBarrier( NameCamera );
       }
       catch(Exception e)
