@@ -12,7 +12,7 @@ namespace Ralneno.Connect
     {
         public static IARHplugin ptrPlugin;
 
-        public static void LoadInterface(enARHplugin toi)
+        public static void LoadInterface(enARHplugin pluginType)
         {
             if (ptrPlugin != null)
             {
@@ -20,20 +20,18 @@ namespace Ralneno.Connect
             }
             try
             {
-                string codeBase = Assembly.GetExecutingAssembly().Location;
-                System.IO.FileInfo fiMyInfo = new System.IO.FileInfo(codeBase);
-                codeBase = fiMyInfo.DirectoryName;
-                if (toi == enARHplugin.PD)
+                string pluginDir = new System.IO.FileInfo(Assembly.GetExecutingAssembly().Location).DirectoryName;
+                if (pluginType == enARHplugin.PD)
                 {
-                    ptrPlugin = LoadAssembly(codeBase + "\\Ralneno.Connect.ArhPD.DLL");
+                    ptrPlugin = LoadAssembly(pluginDir + "\\Ralneno.Connect.ArhPD.DLL");
                 }
-                else if (toi == enARHplugin.FF)
+                else if (pluginType == enARHplugin.FF)
                 {
-                    ptrPlugin = LoadAssembly(codeBase + "\\Ralneno.Connect.ArhFF.DLL");
+                    ptrPlugin = LoadAssembly(pluginDir + "\\Ralneno.Connect.ArhFF.DLL");
                 }
-                else if (toi == enARHplugin.VEGA)
+                else if (pluginType == enARHplugin.VEGA)
                 {
-                    ptrPlugin = LoadAssembly(codeBase + "\\Ralvinex.Plugin.DLL");
+                    ptrPlugin = LoadAssembly(pluginDir + "\\Ralvinex.Plugin.DLL");
                 }
             }
             catch (Exception exc)
@@ -49,9 +47,7 @@ namespace Ralneno.Connect
             {
                 if (type.IsClass && type.GetInterfaces().Contains(typeof(IARHplugin)))
                 {
-                    {
-                        return (IARHplugin)Activator.CreateInstance(type);
-                    }
+                    return (IARHplugin)Activator.CreateInstance(type);
                 }
             }
             throw new Exception("Invalid DLL, Interface not found!");
