@@ -34,37 +34,35 @@ namespace Ralneno.Connect
                 DateTime dateLimit = DateLimit.Date;
                 string strDateLimit = string.Format("{0:D04}-{1:D02}-{2:D02}", dateLimit.Year, dateLimit.Month, dateLimit.Day);
 
-                System.IO.FileInfo fiMyInfo = new System.IO.FileInfo(Assembly.GetExecutingAssembly().Location);
+                string appDir = new System.IO.FileInfo(Assembly.GetExecutingAssembly().Location).DirectoryName;
 
-                var directories = Directory.GetDirectories(string.Format("{0}\\Images", fiMyInfo.DirectoryName));
+                var directories = Directory.GetDirectories(string.Format("{0}\\Images", appDir));
 
 
                 // alle bestehenden Directories ermitteln
-                decimal nMaxDirCount;
-                nMaxDirCount = 0;
-                decimal nNowDirCount;
-                nNowDirCount = 0;
+                decimal nMaxDirCount = 0;
+                decimal nNowDirCount = 0;
                 foreach (var dir in directories)
                 {
-                    var jewellsDirectories = Directory.GetDirectories(dir);
-                    nMaxDirCount += jewellsDirectories.Count();
+                    var dateDirectories = Directory.GetDirectories(dir);
+                    nMaxDirCount += dateDirectories.Count();
                 }
                 //
-                // wegen Thumbnails den halben Wert ansetzen
+                // die Verzeichnisse füllen die erste Hälfte des Fortschritts
                 nMaxDirCount = nMaxDirCount*2;
 
                 foreach (var dir in directories)
                 {
                     // Alle Directories darunter mit Datum im Namen (e-20150605)
-                    var jewellsDirectories = Directory.GetDirectories(dir);
-                    foreach (var dir1 in jewellsDirectories)
+                    var dateDirectories = Directory.GetDirectories(dir);
+                    foreach (var dateDir in dateDirectories)
                     {
-                        if (string.Compare(dir1.Substring(dir1.Length - 10), strDateLimit) < 0)
+                        if (string.Compare(dateDir.Substring(dateDir.Length - 10), strDateLimit) < 0)
                         {
-                            Log.Write("threadCleanup", enLogLevel.Protocol, string.Format("Lösche: {0}", dir1));
+                            Log.Write("threadCleanup", enLogLevel.Protocol, string.Format("Lösche: {0}", dateDir));
                             try
                             {
-                                Directory.Delete(dir1, true);
+                                Directory.Delete(dateDir, true);
                             }
                             catch (Exception excDel)
                             {
@@ -88,7 +86,7 @@ namespace Ralneno.Connect
                 Log.WriteExc("threadCleanup", exc);
                 LprService._Instance.OnCleanupProgress(-1);
             }
-            Log.Write("threadCleanup", enLogLevel.Protocol, "Bereinigung gestartet beendet ========================================================================");
+            Log.Write("threadCleanup", enLogLevel.Protocol, "Bereinigung beendet ========================================================================");
             IsRunning = false;
         }
     }

@@ -68,14 +68,14 @@ namespace Ralneno.Connect
                 string strMailUsername = "sender@mail.example";
                 string strMailPassword = "<SMTP_PASSWORD>";
 
-                SmtpClient ss = new SmtpClient("smtp.1und1.de");
-                ss.EnableSsl = true;
-                ss.Credentials = new NetworkCredential(strMailUsername, strMailPassword);
-                ss.DeliveryMethod = SmtpDeliveryMethod.Network;
-                ss.Timeout = 100000;
-                ss.Send(mail);
+                SmtpClient smtp = new SmtpClient("smtp.1und1.de");
+                smtp.EnableSsl = true;
+                smtp.Credentials = new NetworkCredential(strMailUsername, strMailPassword);
+                smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
+                smtp.Timeout = 100000;
+                smtp.Send(mail);
 
-                Log.Write("SmptImages", enLogLevel.Error, "All cameras and recognition OK");
+                Log.Write("SmtpImages", enLogLevel.Error, "All cameras and recognition OK");
             } catch (Exception ex) {
                 Working = false;
                 Log.WriteExc("SmtpImages", ex);
