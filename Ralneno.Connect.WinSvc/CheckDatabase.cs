@@ -29,8 +29,7 @@ namespace Ralneno.Connect
         {
             get
             {
-                System.IO.FileInfo fiMyInfo = new System.IO.FileInfo(Assembly.GetExecutingAssembly().Location);
-                return fiMyInfo.DirectoryName + @"\Data";
+                return new System.IO.FileInfo(Assembly.GetExecutingAssembly().Location).DirectoryName + @"\Data";
             }
         }
 
@@ -77,7 +76,7 @@ namespace Ralneno.Connect
                     }
                     catch (Exception exc)
                     {
-                        Log.Write("CheckDBVersion", enLogLevel.Exception, exc.Message);
+                        Log.Write("CheckDatabase.gCmd", enLogLevel.Exception, exc.Message);
                         _gCmd = null;
                     }
 
@@ -121,7 +120,7 @@ namespace Ralneno.Connect
             }
             catch (Exception exc)
             {
-                Log.Write("CheckDatabase.ExecuteScalar", enLogLevel.Exception, exc.Message);
+                Log.Write("CheckDatabase.ExecuteNonQuery", enLogLevel.Exception, exc.Message);
                 bRet = false;
             }
 
@@ -176,7 +175,7 @@ namespace Ralneno.Connect
         {
 
             DateTime dt = DateTime.Now;
-            string strDDMMYYYY = string.Format("{0}.{1}.{2} {3}:{4}", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute);
+            string strDate = string.Format("{0}.{1}.{2} {3}:{4}", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute);
             string strCmdSQL = strSQL.Replace("'", "");
             strSQL = "INSERT INTO [DBSchemaVersion]([VersionMajor], [VersionMinor], [ModificationOK], [ModificationDate], [ModificationCommand], [ModificationError]) VALUES(@major, @minor, @ok, @date, @cmd, @err)";
 
@@ -187,7 +186,7 @@ namespace Ralneno.Connect
                 cmd.Parameters.AddWithValue("@major", iMajor);
                 cmd.Parameters.AddWithValue("@minor", iMinor);
                 cmd.Parameters.AddWithValue("@ok", bOK ? 1 : 0);
-                cmd.Parameters.AddWithValue("@date", strDDMMYYYY);
+                cmd.Parameters.AddWithValue("@date", strDate);
                 cmd.Parameters.AddWithValue("@cmd", strCmdSQL);
                 cmd.Parameters.AddWithValue("@err", "#" + (strErr ?? string.Empty));
                 ExecuteNonQuery(cmd, strSQL);
