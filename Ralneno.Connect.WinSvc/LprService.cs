@@ -92,7 +92,7 @@ namespace Ralneno.Connect
         }
 
         /// <summary>
-        /// dictionary of construnt cams
+        /// dictionary of the simulated cameras
         /// </summary>
         public Dictionary<String, KameraStatus> dicKameras
         {
@@ -174,7 +174,6 @@ namespace Ralneno.Connect
         public void Register(String id)
         {
             ILprServiceCallback cb = OperationContext.Current.GetCallbackChannel<ILprServiceCallback>();
-            EndpointAddress ea = OperationContext.Current.EndpointDispatcher.EndpointAddress;
 
             lock (lockerClients)
             {
@@ -664,8 +663,7 @@ namespace Ralneno.Connect
             List<Cameras> list = null;
             try
             {
-                var clUse = db.Cameras.Select(c => c).ToList();
-                list = clUse;
+                list = db.Cameras.ToList();
             }
             catch (Exception e)
             {
@@ -894,26 +892,24 @@ namespace Ralneno.Connect
         {
             var checkDb = CheckDatabase.GetConn();
             var list = checkDb.Images.Where(v => v.I_Date >= dtStart && v.I_Date < dtEnd).OrderByDescending(v => v.I_Date).Take(2000);
-            List<_PC_Images> vrns = new List<_PC_Images>();
+            List<_PC_Images> moves = new List<_PC_Images>();
             foreach (var m in list)
             {
-                _PC_Images pci = new _PC_Images(m);
-                vrns.Add(pci);
+                moves.Add(new _PC_Images(m));
             }
-            return vrns;
+            return moves;
         }
 
         public List<_PC_Images> Img_GetMovesForVrn(string vrn)
         {
             var checkDb = CheckDatabase.GetConn();
             var list = checkDb.Images.Where(v => v.I_VRN == vrn).OrderByDescending(v => v.I_Date).ToList();
-            List<_PC_Images> vrns = new List<_PC_Images>();
+            List<_PC_Images> moves = new List<_PC_Images>();
             foreach (var m in list)
             {
-                _PC_Images pci = new _PC_Images(m);
-                vrns.Add(pci);
+                moves.Add(new _PC_Images(m));
             }
-            return vrns;
+            return moves;
         }
 
         public List<String> Img_FindVrn(string pattern)
@@ -921,13 +917,11 @@ namespace Ralneno.Connect
             var checkDb = CheckDatabase.GetConn();
             var list = checkDb.Images.Where(v => v.I_VRN.Contains(pattern)).Select(v => v.I_VRN).Distinct().Take(1000);
             List<String> vrns = new List<String>();
-            int iCount = 0;
             foreach (var vrn in list)
             {
                 vrns.Add(vrn);
-                iCount++;
             }
-            if (iCount == 0)
+            if (vrns.Count == 0)
             {
                 vrns.Add("Keine Treffer");
             }
