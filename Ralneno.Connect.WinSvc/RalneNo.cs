@@ -265,7 +265,7 @@ namespace Ralneno.Connect
 				foreach (string z in zeilen)
 				{
 					string[] tmp = z.Split(new char[] { '=' });
-					if (tmp.Count() == 2.0)
+					if (tmp.Count() == 2)
 					{
 						dic[tmp[0]] = tmp[1];
 					}
@@ -276,12 +276,11 @@ namespace Ralneno.Connect
 
 		public static bool ValidateIP(string ip)
 		{
-			string address = ip;
-			if (address.Length < 7)
+			if (ip.Length < 7)
 			{
 				return false;
 			}
-			string[] octets = address.Split(new char[] { '.' });
+			string[] octets = ip.Split(new char[] { '.' });
 			if (octets.Length != 4)
 			{
 				return false;
@@ -642,8 +641,7 @@ namespace Ralneno.Connect
 							{
 								m_Cfg.Presence = enPresenceState.Undefined;
 
-								int sts = (byte)(item.Value == "0" ? 1 : 0);
-								m_Cfg.Barrier = (enBarrierState)sts;
+								m_Cfg.Barrier = (enBarrierState)(item.Value == "0" ? 1 : 0);
 								if (m_Cfg.Barrier != stateBarrier)
 								{
 									stateBarrier = m_Cfg.Barrier;
@@ -806,16 +804,16 @@ namespace Ralneno.Connect
 					if (rsGlobalSettings.ArhType != enARHplugin.FF)
 					{   // Trigger wiederholen
 						Arh.ptrPlugin?.TriggerReceived(m_Cfg.Name);
-						Log.Write(m_Cfg.Name, enLogLevel.WARNING, $"Schleife nach {5000} ms noch bedeckt, erneut Trigger");
+						Log.Write(m_Cfg.Name, enLogLevel.WARNING, $"Schleife nach 5000 ms noch bedeckt, erneut Trigger");
 					}
 					else
-					{   //  für FF mertMal kein Trigger nach Start
-						Log.Write(m_Cfg.Name, enLogLevel.WARNING, $"Schleife nach {5000} ms noch bedeckt, für FF kein Trigger");
+					{   //  für FF erstmal kein Trigger nach Start
+						Log.Write(m_Cfg.Name, enLogLevel.WARNING, $"Schleife nach 5000 ms noch bedeckt, für FF kein Trigger");
 					}
 				}
 				else
 				{
-					Log.Write(m_Cfg.Name, enLogLevel.WARNING, $"Schleife nach {5000} ms noch bedeckt, aber Schranke offen, kein Trigger!!");
+					Log.Write(m_Cfg.Name, enLogLevel.WARNING, $"Schleife nach 5000 ms noch bedeckt, aber Schranke offen, kein Trigger!!");
 				}
 			}
 			LprService._Instance.SendPresenceState(m_Cfg.Name, statePresence);
@@ -911,7 +909,7 @@ namespace Ralneno.Connect
 
 		private async void GetBrightnessTarget(object parm)
 		{
-			string url = $"http://{m_Cfg.C_IpAddress}/control/{"brightnesscontrol?gettarget"}&ajaxcall=1";
+			string url = $"http://{m_Cfg.C_IpAddress}/control/brightnesscontrol?gettarget&ajaxcall=1";
 			HttpClient client = new HttpClient();
 			Dictionary<string, string> dic = new Dictionary<string, string>();
 			try
@@ -936,7 +934,7 @@ namespace Ralneno.Connect
 
 		private async void GetIRFilter(object parm)
 		{
-			string url = $"http://{m_Cfg.C_IpAddress}/hwlayer/{"extopt?getfilter"}&ajaxcall=1";
+			string url = $"http://{m_Cfg.C_IpAddress}/hwlayer/extopt?getfilter&ajaxcall=1";
 			HttpClient client = new HttpClient();
 			Dictionary<string, string> dic = new Dictionary<string, string>();
 			try
@@ -978,7 +976,7 @@ namespace Ralneno.Connect
 		{
 			while (true)
 			{
-				vrc_library.OpenConnection(m_Cfg.C_IpAddress, 31000, true, System.Configuration.ConfigurationManager.AppSettings["VegaLocalIp"]);
+				vrc_library.OpenConnection(m_Cfg.C_IpAddress, VRC.SC_DEFAULT_PORT, true, System.Configuration.ConfigurationManager.AppSettings["VegaLocalIp"]);
 				Thread.Sleep(1000);
 				bool connectionLost = false;
 				while (!bShutDown)
@@ -1108,7 +1106,7 @@ namespace Ralneno.Connect
 				if (m_Cfg.Presence != statePresence)
 				{
 					statePresence = m_Cfg.Presence;
-					Console.WriteLine("Prsence={0}", statePresence);
+					Console.WriteLine("Presence={0}", statePresence);
 					LprService._Instance.SendPresenceState(m_Cfg.Name, statePresence);
 				}
 			}
@@ -1118,7 +1116,7 @@ namespace Ralneno.Connect
 				if (m_Cfg.Barrier != stateBarrier)
 				{
 					stateBarrier = m_Cfg.Barrier;
-					Console.WriteLine("Presence={0}", statePresence);
+					Console.WriteLine("Barrier={0}", stateBarrier);
 					LprService._Instance.SendBarrierState(m_Cfg.Name, stateBarrier);
 				}
 			}
