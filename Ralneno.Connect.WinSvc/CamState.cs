@@ -184,9 +184,7 @@ namespace Ralneno.Connect
 
         public CamState Clone()
         {
-            CamState _clone = (CamState)MemberwiseClone();
-            
-            return _clone;
+            return (CamState)MemberwiseClone();
         }
 
         public override string ToString()

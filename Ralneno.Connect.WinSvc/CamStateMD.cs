@@ -61,9 +61,7 @@ namespace Ralneno.Connect
         
         public CamStateMD Clone()
         {
-            CamStateMD _clone = (CamStateMD)MemberwiseClone();
-            
-            return _clone;
+            return (CamStateMD)MemberwiseClone();
         }
 
         [DataMember]
