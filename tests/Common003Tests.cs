@@ -118,7 +118,7 @@ namespace Ralneno.Tests
             Assert.Equal("-0,05 €", Converters.DisplayCurrency(-5));
             Assert.Equal(new DateTime(2021, 3, 4, 5, 6, 7), Converters.StringToDateTime(Converters.DateTimeToString(new DateTime(2021, 3, 4, 5, 6, 7))));
 
-            Assert.True(Globals.CurrenyParse(Globals.CurrencyFormat(1234), out int cents));
+            Assert.True(Globals.CurrencyParse(Globals.CurrencyFormat(1234), out int cents));
             Assert.Equal(1234, cents);
 
             VAT.SetParams(19.0);

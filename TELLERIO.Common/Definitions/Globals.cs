@@ -12,7 +12,7 @@ namespace TELLERIO.Common.Definitions
         static char _DecimalChar = '.';
         static string _strCurrency = CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol;
         static bool CurrAsPrefix = false;
-        static enCodePage _CodePage = enCodePage.ANSI_LATIN_1251;
+        static enCodePage _CodePage = enCodePage.ANSI_LATIN_1252;
 
         [StructLayout(LayoutKind.Sequential)]
         public struct SYSTEMTIME
@@ -62,8 +62,8 @@ namespace TELLERIO.Common.Definitions
         {
             ANSI_DEFAULT = 3,
             ANSI_LATIN_1250 = 1250,
-            ANSI_LATIN_1251 = 1252,
-            ANSI_CYRILLIC_1252 = 1251,
+            ANSI_LATIN_1252 = 1252,
+            ANSI_CYRILLIC_1251 = 1251,
             ANSI_GB2312_936 = 936,
             ANSI_BIG5_950 = 950,
             ANSI_ARABIC_1256 = 1256
@@ -129,7 +129,7 @@ namespace TELLERIO.Common.Definitions
                 return strVal.PadLeft(Len, Padding);
         }
 
-        public static bool CurrenyParse(string text, out int OutVal)
+        public static bool CurrencyParse(string text, out int OutVal)
         {
             try
             {
@@ -137,9 +137,8 @@ namespace TELLERIO.Common.Definitions
                 OutVal = (int)(dMoney * 100);
                 return true;
             }
-            catch (Exception exc)
+            catch
             {
-                string strHelp = exc.Message;
             }
             OutVal = 0;
             return false;
@@ -225,7 +224,7 @@ namespace TELLERIO.Common.Definitions
 
         public static DateTime SystemTime2DateTime(Globals.SYSTEMTIME st)
         {
-            return new DateTime((int)st.wYear, (int)st.wMonth, (int)st.wDay, (int)st.wHour, (int)st.wMinute, (int)st.wSecond, (int)st.wMilliseconds);
+            return new DateTime(st.wYear, st.wMonth, st.wDay, st.wHour, st.wMinute, st.wSecond, st.wMilliseconds);
         }
 
         public static Globals.SYSTEMTIME DateTime2SystemTime(DateTime dt)

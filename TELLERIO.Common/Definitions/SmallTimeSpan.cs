@@ -91,7 +91,7 @@ namespace TELLERIO.Common.Definitions
 
         public override string ToString()
         {
-            return String.Format(Hours.ToString().PadLeft(2, '0') + ":" + Minutes.ToString().PadLeft(2, '0'));
+            return Hours.ToString().PadLeft(2, '0') + ":" + Minutes.ToString().PadLeft(2, '0');
         }
 
         public static object Parse(string s)
@@ -100,32 +100,32 @@ namespace TELLERIO.Common.Definitions
             {
                 throw new ArgumentNullException();
             }
-            string[] array = s.Split(new char[] { ':' });
-            if (array == null || array.Length == 0 || array.Length > 2)
+            string[] parts = s.Split(new char[] { ':' });
+            if (parts == null || parts.Length == 0 || parts.Length > 2)
             {
                 throw new FormatException();
             }
-            if (array.Length == 1)
+            if (parts.Length == 1)
             {
                 return new SmallTimeSpan(s);
             }
             SmallTimeSpan oST = new SmallTimeSpan();
-            Int32 i = 0;
-            Int32 j = 0;
+            Int32 hours = 0;
+            Int32 minutes = 0;
             try
             {
-                i = Int32.Parse(array[0]);
-                j = Int32.Parse(array[1]);
+                hours = Int32.Parse(parts[0]);
+                minutes = Int32.Parse(parts[1]);
             }
             catch
             {
                 throw new FormatException();
             }
-            if (i < 0 || j < 0)
+            if (hours < 0 || minutes < 0)
             {
                 throw new FormatException();
             }
-            oST.TotalMinutes = 60 * i + j;
+            oST.TotalMinutes = 60 * hours + minutes;
             return oST;
         }
     }

@@ -973,7 +973,7 @@ namespace TELLERIO.Common.Definitions
 
 			oWriter.Write(cComPort);
 			oWriter.Write(cAddr);
-			return (int)6;
+			return 6;
 		}
 
 		// Matching..
