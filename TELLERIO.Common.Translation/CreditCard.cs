@@ -233,7 +233,7 @@ namespace TELLERIO.Common.Translation
         {
             get
             {
-                int index = 0; ;
+                int index = 0;
                 if (_UseIso2Only)
                 {
                     if (strISO2 == null)

@@ -46,13 +46,8 @@ namespace TELLERIO.Common.Translation
 
         public static bool IsValidNumber(string cardNum)
         {
-            Regex rx = new Regex(cardRegex);
             CreditCard.enCreditCardType? enCardType = GetCardTypeFromNumber(cardNum);
-            bool IsValidNumber = CreditCardUtility.IsValidNumber(cardNum, enCardType);
-
-            if (IsValidNumber)
-                return true;
-            return false;
+            return IsValidNumber(cardNum, enCardType);
         }
 
         public static bool IsValidNumber(string cardNum, CreditCard.enCreditCardType? cardType)
@@ -130,9 +125,9 @@ namespace TELLERIO.Common.Translation
             cardNumber = cardNumber.Replace("-", "").Replace(" ", "");
             int[] digits = new int[cardNumber.Length];
 
-            for (int len = 0; len < cardNumber.Length; len++)
+            for (int pos = 0; pos < cardNumber.Length; pos++)
             {
-                digits[len] = Int32.Parse(cardNumber.Substring(len, 1));
+                digits[pos] = Int32.Parse(cardNumber.Substring(pos, 1));
             }
 
             /*

@@ -56,7 +56,6 @@ namespace TELLERIO.Common.Translation
                 GlobalEntities conn = DatabaseHandler.GetConn();
                 foreach (BalanceAccounts.AccountItem acc in bal.listAccounts.Values)
                 {
-                    int iAccount = acc.m_iAccount;
                     BaseAccounts item = new BaseAccounts();
                     item.BA_Account = acc.m_iAccount;
                     item.BA_Name = acc.m_Name;
@@ -212,7 +211,7 @@ namespace TELLERIO.Common.Translation
             try
             {
                 GlobalEntities conn = DatabaseHandler.GetConn();
-                Balances b = conn.Balances.Where(bbb => bbb.Cashier == cashier && bbb.L_ID == L_ID && bbb.BalType == 0).SingleOrDefault();
+                Balances b = conn.Balances.Where(bal => bal.Cashier == cashier && bal.L_ID == L_ID && bal.BalType == 0).SingleOrDefault();
                 if (b != null)
                 {
                     b.BalType = 1;
@@ -236,7 +235,7 @@ namespace TELLERIO.Common.Translation
             {
                 GlobalEntities conn = DatabaseHandler.GetConn();
 
-                Balances b = conn.Balances.Where(bbb => bbb.IDBalances == IDBalances).SingleOrDefault();
+                Balances b = conn.Balances.Where(bal => bal.IDBalances == IDBalances).SingleOrDefault();
                 if (b != null)
                 {
                     b.BalParent = IDBalancesParent;
@@ -259,8 +258,7 @@ namespace TELLERIO.Common.Translation
             {
                 GlobalEntities conn = DatabaseHandler.GetConn();
 
-                Balances bal = null;
-                bal = conn.Balances.Where(b => b.IDBalances == balNew.IDBalances).SingleOrDefault();
+                Balances bal = conn.Balances.Where(b => b.IDBalances == balNew.IDBalances).SingleOrDefault();
                 if (bal == null) return null;
 
                 bal.BalType = balNew.BalType;
@@ -351,8 +349,7 @@ namespace TELLERIO.Common.Translation
             {
                 GlobalEntities conn = DatabaseHandler.GetConn();
 
-                List<Balances> bal = null;
-                bal = conn.Balances.Where(b => b.BalType == BalType && b.BalParent == balParent).ToList();
+                List<Balances> bal = conn.Balances.Where(b => b.BalType == BalType && b.BalParent == balParent).ToList();
                 if (bal == null) return null;
 
                 foreach (Balances ba in bal)

@@ -32,7 +32,7 @@ namespace TELLERIO.Common.Translation
 
         public static GlobalEntities dbe
         {
-            get { var e = DatabaseHandler.GetConn(); return e; }
+            get { return DatabaseHandler.GetConn(); }
         }
 
         public static bool IsOK = true;
@@ -164,7 +164,7 @@ IsNullable = false)]
                     t_form formPar;
 
                     if (enType == enTransTypes.Balance)
-                        formPar = new t_form(tf, string.Format("Account" + tf));
+                        formPar = new t_form(tf, "Account" + tf);
                     else if (enType == enTransTypes.Enumerations)
                         formPar = new t_form(tf, ((enTransEnums)tf).ToString());
                     else if (enType == enTransTypes.Errors)
@@ -277,7 +277,7 @@ IsNullable = false)]
 
             try
             {
-                var langList = dbe.BaseLanguages.Select(b => b).ToList();
+                var langList = dbe.BaseLanguages.ToList();
 
                 if (langList == null || langList.Count <= 2)
                 {
@@ -408,7 +408,7 @@ IsNullable = false)]
             {
                 Log.WriteExc(Log.GetCurrentMethod(this), e);
                 BL_ID = 0;
-                image = DBImages.GetJPEGBytes(TELLERIO.Common.Translation.Properties.Resources._2_Warning); ;
+                image = DBImages.GetJPEGBytes(TELLERIO.Common.Translation.Properties.Resources._2_Warning);
             }
 
             return image;
@@ -513,8 +513,7 @@ IsNullable = false)]
                 Log.WriteExc(Log.GetCurrentMethod(this), e);
             }
 
-            int x = list.Textes.Count;
-            return x;
+            return list.Textes.Count;
         }
 
         /// <summary>
