@@ -154,6 +154,7 @@ static int send_all(int fd, const void *data, int size)
     const uint8_t *p = data;
     while (size > 0) {
         ssize_t n = send(fd, p, size, MSG_NOSIGNAL);
+        if (n < 0 && errno == EINTR) continue;
         if (n <= 0) return NTCP_ERR_SOCKET_CLOSED;
         p += n;
         size -= n;
@@ -169,8 +170,10 @@ static int recv_all(int fd, void *data, int size, int timeout_ms)
         ssize_t n;
         int r = poll(&pfd, 1, timeout_ms);
         if (r == 0) return NTCP_ERR_SOCKET_TIMEOUT;
+        if (r < 0 && errno == EINTR) continue;   /* the runtime's signals interrupt waits */
         if (r < 0) return NTCP_ERR_SOCKET_GENERIC;
         n = recv(fd, p, size, 0);
+        if (n < 0 && errno == EINTR) continue;
         if (n <= 0) return NTCP_ERR_SOCKET_CLOSED;
         p += n;
         size -= n;
