@@ -20,8 +20,6 @@ namespace ntcpsdk.NET
 
             Marshal.FreeHGlobal(ptrBuffer);
 
-            if (ret != (int)ntcpsdk.NET.WrapperNTCP.Errors.SC_ERR_NOERROR)
-                return ret;
             return ret;
         }
 
@@ -142,7 +140,6 @@ namespace ntcpsdk.NET
             int width = 0;
             int height = 0;
             Byte[] ImageData = null;
-            System.Drawing.Image Im = null;
 
             image = null;
 
@@ -151,8 +148,7 @@ namespace ntcpsdk.NET
             if (ret != (int)ntcpsdk.NET.WrapperNTCP.Errors.SC_ERR_NOERROR)
                 return ret;
 
-            Im = System.Drawing.Bitmap.FromStream(new System.IO.MemoryStream(ImageData));
-            image = (System.Drawing.Bitmap)Im;
+            image = (System.Drawing.Bitmap)System.Drawing.Bitmap.FromStream(new System.IO.MemoryStream(ImageData));
 
             return ret;
         }

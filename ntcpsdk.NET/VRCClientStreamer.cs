@@ -35,7 +35,7 @@ namespace ntcpsdk.NET
             return Start(null, 0, 0, out CameraError);
         }
 
-        public int Start(Byte[] startPayload, int payloadLenght, int payloadOffset, out int CameraError)
+        public int Start(Byte[] startPayload, int payloadLength, int payloadOffset, out int CameraError)
         {
             int retValue = 0;
             IntPtr start_payload_ptr = IntPtr.Zero;
@@ -55,15 +55,15 @@ namespace ntcpsdk.NET
                 
 
             //from byte[] to IntPtr
-            if (startPayload != null && payloadLenght > 0)
+            if (startPayload != null && payloadLength > 0)
             {
-                start_payload_ptr = Marshal.AllocHGlobal(payloadLenght);
-                Marshal.Copy(startPayload, payloadOffset, start_payload_ptr, payloadLenght);
+                start_payload_ptr = Marshal.AllocHGlobal(payloadLength);
+                Marshal.Copy(startPayload, payloadOffset, start_payload_ptr, payloadLength);
             }
             else
-                payloadLenght = 0;
+                payloadLength = 0;
 
-            retValue = WrapperNTCP.VrcStreamer.NTCP_client_stream_start(_vrc_client.ClientHandle, _start_code, start_payload_ptr, payloadLenght, _stop_code, _stream_code, this._vrc_client.Channel, 50, ref _stream_id, ref CameraError);
+            retValue = WrapperNTCP.VrcStreamer.NTCP_client_stream_start(_vrc_client.ClientHandle, _start_code, start_payload_ptr, payloadLength, _stop_code, _stream_code, this._vrc_client.Channel, 50, ref _stream_id, ref CameraError);
 
             if (start_payload_ptr != IntPtr.Zero)
                 Marshal.FreeHGlobal(start_payload_ptr);

@@ -31,10 +31,10 @@ namespace ntcpsdk.NET
                 this._ReceivedBuffer = ReceivedBuffer;
             }
 
-            public ReceivedEventArgs(Byte[] ReceivedBuffer, int lenght)
+            public ReceivedEventArgs(Byte[] ReceivedBuffer, int length)
             {
-                Byte[] tmpBuffer = new Byte[lenght];
-                Array.Copy(ReceivedBuffer, tmpBuffer, lenght);
+                Byte[] tmpBuffer = new Byte[length];
+                Array.Copy(ReceivedBuffer, tmpBuffer, length);
                 this._ReceivedBuffer = tmpBuffer;
             }
         }
