@@ -1,4 +1,5 @@
 using ntcpsdk.NET;
+using ntcpsdk.NET.Base;
 using ntcpsdk.NET.Utils;
 using System;
 using System.Threading;
@@ -101,13 +102,13 @@ namespace Ralneno.Connect.Ralvinex
             int index = 0;
             byte[] buffer = null;
 
-            if (TimeoutMs < 0) return 5;
+            if (TimeoutMs < 0) return (int)NtcpError.NTCP_ERR_INVALID_PARAMETER;
 
             status = BufferInterface.Interpreter_SetInt32(ref buffer, ref index, TimeoutMs, (int)Codes.VrcDataCode.SC_DATA_CODE_TIMEOUT);
             if (status != 0) return status;
 
             status = _vrc_streamer.Start(buffer, index, 0, out command_status);
-            if (status == 250) return command_status;
+            if (status == (int)NtcpError.NTCP_ERR_INTERNAL_CAMERA) return command_status;
             if (status == 0)
             {
                 _receiver_thread = new Thread(StreamerThread);
@@ -128,7 +129,7 @@ namespace Ralneno.Connect.Ralvinex
             int status = 0;
             byte[] streamBuffer = null;
             Console.WriteLine("StreamerThread Diagnostic STARTED");
-            while (status == 53 || status == 0)
+            while (status == (int)NtcpError.NTCP_ERR_STREAMING_NO_STREAM_AVAILABLE || status == 0)
             {
                 System.Threading.Thread.Sleep(50);
 

@@ -1,4 +1,5 @@
 using ntcpsdk.NET;
+using ntcpsdk.NET.Base;
 using System;
 using System.Drawing;
 using System.Threading;
@@ -89,16 +90,16 @@ namespace Ralneno.Connect.Ralvinex
             {
                 byte[] image_size = null;
 
-                if (LiveWidth % 4 != 0 || LiveHeight % 4 != 0) return 5;
+                if (LiveWidth % 4 != 0 || LiveHeight % 4 != 0) return (int)NtcpError.NTCP_ERR_INVALID_PARAMETER;
 
-                if (!ntcpsdk.NET.Utils.StructParser.GetBytesFromStruct(out image_size, new Internal.Type_Image_Size() { width = LiveWidth, height = LiveHeight })) return 4;
+                if (!ntcpsdk.NET.Utils.StructParser.GetBytesFromStruct(out image_size, new Internal.Type_Image_Size() { width = LiveWidth, height = LiveHeight })) return (int)NtcpError.NTCP_ERR_STRUCT_CORRUPTED;
 
                 status = BufferInterface.Interpreter_SetBuffer(ref buffer, ref index, image_size, (int)Codes.VrcDataCode.SC_DATA_CODE_POINT);
                 if (status != 0) return status;
             }
 
             status = _vrc_streamer.Start(buffer, index, 0, out command_status);
-            if (status == 250) return command_status;
+            if (status == (int)NtcpError.NTCP_ERR_INTERNAL_CAMERA) return command_status;
             if (status == 0)
             {
                 _receiver_thread = new Thread(StreamerThread);
@@ -125,7 +126,7 @@ namespace Ralneno.Connect.Ralvinex
 
             Console.WriteLine("StreamerThread Live STARTED");
 
-            while (status == 53 || status == 0)
+            while (status == (int)NtcpError.NTCP_ERR_STREAMING_NO_STREAM_AVAILABLE || status == 0)
             {
                 System.Threading.Thread.Sleep(50);
 

@@ -1,4 +1,5 @@
 using ntcpsdk.NET;
+using ntcpsdk.NET.Base;
 using ntcpsdk.NET.Utils;
 using System;
 using System.Text;
@@ -204,7 +205,7 @@ namespace Ralneno.Connect.Ralvinex
             byte[] buffer = null;
 
             status = _vrc_streamer.Start(buffer, index, 0, out command_status);
-            if (status == 250) return command_status;
+            if (status == (int)NtcpError.NTCP_ERR_INTERNAL_CAMERA) return command_status;
             if (status == 0)
             {
                 _receiver_thread = new Thread(StreamerThread);
@@ -225,7 +226,7 @@ namespace Ralneno.Connect.Ralvinex
             int status = 0;
             byte[] streamBuffer = null;
             Console.WriteLine("StreamerThread Live Semaphore STARTED");
-            while (status == 53 || status == 0)
+            while (status == (int)NtcpError.NTCP_ERR_STREAMING_NO_STREAM_AVAILABLE || status == 0)
             {
                 System.Threading.Thread.Sleep(50);
 

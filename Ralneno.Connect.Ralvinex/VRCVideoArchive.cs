@@ -1,4 +1,5 @@
 using ntcpsdk.NET;
+using ntcpsdk.NET.Base;
 using ntcpsdk.NET.Utils;
 using System;
 using System.Linq;
@@ -127,7 +128,7 @@ namespace Ralneno.Connect.Ralvinex
             if (status != 0) return status;
 
             status = _vrc_streamer.Start(buffer, index, 0, out command_status);
-            if (status == 250) return command_status;
+            if (status == (int)NtcpError.NTCP_ERR_INTERNAL_CAMERA) return command_status;
             if (status == 0)
             {
                 _receiver_thread = new Thread(StreamerThread);
@@ -150,7 +151,7 @@ namespace Ralneno.Connect.Ralvinex
 
             Console.WriteLine("StreamerThread Archive STARTED");
 
-            while (status == 53 || status == 0)
+            while (status == (int)NtcpError.NTCP_ERR_STREAMING_NO_STREAM_AVAILABLE || status == 0)
             {
                 System.Threading.Thread.Sleep(10);
 
