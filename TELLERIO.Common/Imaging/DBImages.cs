@@ -148,7 +148,6 @@ namespace TELLERIO.Common.Imaging
                         //Create new File
                         System.IO.FileInfo f = new System.IO.FileInfo(FilePath); 
                         string fPath = f.DirectoryName;
-                        string fName = f.Name;
                         string sfPath = Path.Combine(fPath, string.Format("NeuKodiert_{0}.jpg", i));
                         if (File.Exists(sfPath))
                         {
