@@ -69,7 +69,7 @@ namespace TELLERIO.Common.Definitions
         /// <summary>v3 Tariff information for individual accounts.</summary>
         TARIFE3 = 0x3430,
 
-        /// <summary>Disncounter.</summary>
+        /// <summary>Discounter.</summary>
         DISCOUNTER = 0x3500,
 
         /// <summary>Fixed prices data.</summary>
